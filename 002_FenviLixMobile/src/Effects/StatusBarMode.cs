@@ -1,0 +1,11 @@
+namespace FenviLix.Mobile.Effects
+{
+    /// <summary>
+    /// Default is the zero value, so an unset field reads as Default.
+    /// </summary>
+    public enum StatusBarMode
+    {
+        Default,
+        Translucent,
+    }
+}

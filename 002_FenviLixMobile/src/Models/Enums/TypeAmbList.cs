@@ -1,0 +1,10 @@
+namespace FenviLix.Mobile.Models.Enums
+{
+    public enum TypeAmbList
+    {
+        /// <summary>
+        /// Values are implicit, so reordering these members changes their numbers.
+        /// </summary>
+        Fundamentals, Elementals, ElementalsGrouped
+    }
+}

@@ -1,0 +1,14 @@
+using FenviLix.Mobile.Models.Api;
+using FenviLix.Mobile.ViewModels.FurtherHelp;
+using System.Threading.Tasks;
+
+namespace FenviLix.Mobile.Services.BudgetRequest
+{
+    public interface IBudgetRequestService
+    {
+        /// <summary>
+        /// Takes no arguments, so the request data must be gathered before posting.
+        /// </summary>
+        Task PostBudgetRequestAsync();
+    }
+}

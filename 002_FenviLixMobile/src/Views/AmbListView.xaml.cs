@@ -1,0 +1,17 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace FenviLix.Mobile.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AmbListView : ContentPage
+    {
+        public AmbListView()
+        {
+            InitializeComponent();
+
+            // Height is in pixels, read once here; ambList exists only after InitializeComponent.
+            ambList.HeightRequest = Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Height;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using FenviLix.Mobile.ViewModels.Helps;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace FenviLix.Mobile.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class HelpBoardPage : ContentPage
+    {
+        public HelpBoardPage()
+        {
+            InitializeComponent();
+            // Must follow InitializeComponent, which creates helpBoardList; MainDisplayInfo.Height
+            // is in physical pixels.
+            helpBoardList.HeightRequest = DeviceDisplay.MainDisplayInfo.Height;
+        }
+    }
+}

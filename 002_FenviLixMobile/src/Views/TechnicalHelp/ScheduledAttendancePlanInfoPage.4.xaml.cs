@@ -1,0 +1,66 @@
+using Autofac;
+using Essential.Interfaces;
+using LabelHtml.Forms.Plugin.Abstractions;
+using FenviLix.Common.Helpers;
+using FenviLix.Common.Interfaces;
+using FenviLix.Mobile.ViewModels.Navigation;
+using FenviLix.Mobile.ViewModels.TechnicalHelp;
+using System.Collections.Generic;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace FenviLix.Mobile.Views.TechnicalHelp
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ScheduledAttendancePlanInfoPage : ContentPage
+    {
+        private DataTemplate CreateDescriptionItemTemplate()
+        {
+            // The factory runs once per list row, so each row gets its own grid, image and label.
+            return new DataTemplate(() =>
+            {
+                var grid = new Grid();
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(48) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+
+                var checkImage = new Image
+                {
+                    VerticalOptions = LayoutOptions.StartAndExpand,
+                    Source = "ic_check_cyan",
+                    HeightRequest = 24,
+                    WidthRequest = 24
+                };
+                grid.Children.Add(checkImage);
+
+                var descriptionLabel = new HtmlLabel
+                {
+                    VerticalTextAlignment = TextAlignment.Center,
+                    FontSize = (double)LookupResource("MediumSize"),
+                    TextColor = (Color)LookupResource("GrayColor")
+                };
+                Grid.SetColumn(descriptionLabel, 1);
+                // The binding path is resolved against each row's BindingContext, which must
+                // expose a Description property.
+                descriptionLabel.SetBinding(Label.TextProperty, "Description");
+                grid.Children.Add(descriptionLabel);
+
+                return grid;
+            });
+        }
+
+        private object LookupResource(string key)
+        {
+            // Page resources are checked before application resources, so a key defined on the
+            // page overrides the app-wide value.
+            if (Resources != null && Resources.TryGetValue(key, out var value))
+                return value;
+
+            if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value))
+                return value;
+
+            // Throwing here means a missing resource fails when a row is built, rather than
+            // rendering a label without its size or color.
+            throw new KeyNotFoundException($"Resource '{key}' not found.");
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using FenviLix.Mobile.Services.Implementations;
+using FenviLix.Mobile.Views.Components;
+using FenviLix.Mobile.ViewModels.Commons.ViewModelArguments;
+using FenviLix.Mobile.Helpers.Localization;
+using FenviLix.Mobile.CustomRenders;
+using FenviLix.Mobile.Models;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using FenviLix.Mobile.ViewModels;
+using FenviLix.Mobile.ViewModels.WaterAnalysis;
+using FenviLix.Mobile.Helpers;
+using System.Resources;
+
+namespace FenviLix.Mobile.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class WaterAnalysisTakeMeasurementsView : ContentPage
+    {
+        /// <summary>
+        /// Code-behind for the measurements page; the layout is defined in XAML and compiled at
+        /// build time because of the XamlCompilation attribute.
+        /// </summary>
+        public WaterAnalysisTakeMeasurementsView()
+        {
+            // Must run first so the XAML-defined elements exist before anything in this page
+            // touches them.
+            InitializeComponent();
+        }
+    }
+}
