@@ -22,6 +22,7 @@ namespace FenviLix.Mobile
             // The container must be built first, because InitLogger and InitNavigation both
             // resolve their services from Locator.
             BuildDependencies(registerPlatformDependenciesAction);
+            Locator.Instance.Resolve<IDataBaseOperations>().Initialize();
             InitLogger();
             InitNavigation(hasNotification);
         }

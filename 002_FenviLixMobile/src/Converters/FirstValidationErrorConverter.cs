@@ -16,5 +16,13 @@ namespace FenviLix.Mobile.Converters
             // Yields null when the value is not a string collection or is empty.
             return !(value is ICollection<string> list) || list.Count <= 0 ? null : list.ElementAt(0);
         }
+
+        /// <summary>
+        /// Only one-way binding is supported; converting back always yields null.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return null;
+        }
     }
 }

@@ -1,4 +1,3 @@
-using FenviLix.Mobile.Components;
 using FenviLix.Mobile.CustomExceptions;
 using FenviLix.Mobile.Models;
 using FenviLix.Mobile.Models.NavigationHelpers;

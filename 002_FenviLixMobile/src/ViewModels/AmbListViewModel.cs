@@ -1,4 +1,3 @@
-using FenviLix.Mobile.Components;
 using FenviLix.Mobile.Data;
 using FenviLix.Mobile.Models;
 using FenviLix.Mobile.Models.Enums;

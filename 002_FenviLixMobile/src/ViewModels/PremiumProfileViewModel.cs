@@ -1,11 +1,9 @@
 using FenviLix.Mobile.CustomExceptions;
 using FenviLix.Mobile.Data;
-using FenviLix.Mobile.Data.Mappers;
 using FenviLix.Mobile.Interfaces;
 using FenviLix.Mobile.Models;
 using FenviLix.Mobile.Models.Api;
 using FenviLix.Mobile.Models.NavigationHelpers;
-using FenviLix.Mobile.Resx;
 using FenviLix.Mobile.Services;
 using FenviLix.Mobile.Services.Dialog;
 using FenviLix.Mobile.Services.LogService;

@@ -2,8 +2,6 @@ using FenviLix.Mobile.CustomExceptions;
 using FenviLix.Mobile.Services.Dialog;
 using FenviLix.Mobile.Services.LogService;
 using FenviLix.Mobile.Services.Navigation;
-using FenviLix.Mobile.Services.Pools;
-using FenviLix.Mobile.Services.Pools.Local;
 using FenviLix.Mobile.Validations;
 using FenviLix.Mobile.ViewModels.Base;
 using System;

@@ -1,8 +1,3 @@
-using FFImageLoading.Forms;
-using FenviLix.Mobile.AppResources;
-using FenviLix.Mobile.OfflineManager;
-using FenviLix.Mobile.ViewModels.Premium;
-using SQLiteNetExtensionsAsync.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,4 @@
 using FenviLix.Mobile.Models.Api;
-using FenviLix.Mobile.ViewModels.FurtherHelp;
 using System.Threading.Tasks;
 
 namespace FenviLix.Mobile.Services.BudgetRequest

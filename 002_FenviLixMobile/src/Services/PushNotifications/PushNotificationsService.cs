@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using FenviLix.Mobile.Helpers;
-using FenviLix.Mobile.Helpers.Extensions;
 using FenviLix.Mobile.Models;
 using FenviLix.Mobile.Services.LogService;
 using FenviLix.Mobile.Services.Request;
@@ -196,7 +195,7 @@ namespace FenviLix.Mobile.Services.PushNotifications
             {
                 Tags = Constants.Notifications.SubscriptionTags,
                 Handle = deviceToken,
-                Platform = Device.RuntimePlatform == Device.iOS ? EPlatform.apns : EPlatform.fcm
+                Platform = Device.RuntimePlatform == Device.iOS ? EPlatform.AppleiOSPushService : EPlatform.AndroidFirebaseCloudMessaging
             };
         }
 

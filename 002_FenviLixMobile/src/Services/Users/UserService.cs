@@ -169,6 +169,8 @@ namespace FenviLix.Mobile.Services.Users
             User user = await _databaseService.GetUserAsync();
             user.Name = userName;
             user.Email = email;
+            _settingsService.UserName = userName;
+            _settingsService.Email = email;
             await _databaseService.SaveOrUpdateUserAsync(user);
         }
 

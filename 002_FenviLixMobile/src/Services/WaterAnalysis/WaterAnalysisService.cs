@@ -337,5 +337,21 @@ namespace FenviLix.Mobile.Services.WaterAnalysis
             // The cast truncates toward zero; for example, 6 * 12.7 m3 = 76.2 becomes 76 g.
             return (int)addChlorPlusInGrams;
         }
+
+        /// <summary>
+        /// Flow of the drain pump in litres per hour for its power in CV (1, 0,75 or 0,5, the
+        /// profile's choices). The flows are plain values chosen here, the code holds none; any
+        /// other power (0 without a profile) takes the smallest pump, so the divisor is never 0.
+        /// </summary>
+        private int GetStabilizerDiviverByDrainPump()
+        {
+            if (_drainPump >= 1)
+                return 18000;
+
+            if (_drainPump >= 0.75)
+                return 14000;
+
+            return 10000;
+        }
     }
 }
