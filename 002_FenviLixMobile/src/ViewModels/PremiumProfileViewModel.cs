@@ -511,7 +511,7 @@ namespace FenviLix.Mobile.ViewModels
                 OnPropertyChanged(nameof(IsProvinceAvailable));
             }
         }
-        private int countriesSelectedIndex;
+        private int countriesSelectedIndex = -1;
 
         public int CountriesSelectedIndex
         {

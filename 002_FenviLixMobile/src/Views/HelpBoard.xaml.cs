@@ -1,4 +1,3 @@
-using FenviLix.Mobile.ViewModels.Helps;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,5 +1,4 @@
 using FenviLix.Mobile.ViewModels;
-using FenviLix.Mobile.ViewModels.WaterAnalysis;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

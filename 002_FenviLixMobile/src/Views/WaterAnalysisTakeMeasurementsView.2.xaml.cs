@@ -1,22 +1,20 @@
 using FenviLix.Mobile.Helpers;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace FenviLix.Mobile.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class WaterAnalysisTakeMeasurementsView : ContentPage
 	{
-		public WaterAnalysisTakeMeasurementsView ()
-		{
-			// This must run first, so that XAML resources exist before any lookup.
-			InitializeComponent ();
-
-			SetBindings();
-		}
-
+		/// <summary>
+		/// Runs after InitializeComponent (see the constructor): each named colour list gets its
+		/// swatch template.
+		/// </summary>
 		private void SetBindings()
 		{
+			PhColorsList.ItemTemplate = CreatePhSwatchTemplate();
+			ChlorineColorsList.ItemTemplate = CreateChlorineSwatchTemplate();
+			AlkalinityColorsList.ItemTemplate = CreateAlkalinitySwatchTemplate();
+			StabilizerColorsList.ItemTemplate = CreateStabilizerSwatchTemplate();
 		}
 
 		private DataTemplate CreatePhSwatchTemplate()

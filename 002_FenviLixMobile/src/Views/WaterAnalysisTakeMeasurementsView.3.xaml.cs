@@ -1,16 +1,11 @@
 using System.ComponentModel;
 using FenviLix.Mobile.Controls;
 using FenviLix.Mobile.Models;
-using FenviLix.Mobile.Utility;
-using FenviLix.Mobile.Utility.Exceptions;
 using FenviLix.Mobile.ViewModels;
-using FenviLix.Mobile.ViewModels.WaterAnalysis;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace FenviLix.Mobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class WaterAnalysisTakeMeasurementsView : ContentPage
     {
         private DataTemplate CreateAlkalinitySwatchTemplate()

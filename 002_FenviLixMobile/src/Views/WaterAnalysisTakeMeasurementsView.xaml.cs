@@ -1,13 +1,8 @@
-using FenviLix.Mobile.Services.Implementations;
 using FenviLix.Mobile.Views.Components;
-using FenviLix.Mobile.ViewModels.Commons.ViewModelArguments;
-using FenviLix.Mobile.Helpers.Localization;
-using FenviLix.Mobile.CustomRenders;
 using FenviLix.Mobile.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using FenviLix.Mobile.ViewModels;
-using FenviLix.Mobile.ViewModels.WaterAnalysis;
 using FenviLix.Mobile.Helpers;
 using System.Resources;
 
@@ -25,6 +20,8 @@ namespace FenviLix.Mobile.Views
             // Must run first so the XAML-defined elements exist before anything in this page
             // touches them.
             InitializeComponent();
+
+            SetBindings();
         }
     }
 }

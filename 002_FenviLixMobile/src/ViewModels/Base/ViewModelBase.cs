@@ -48,8 +48,15 @@ namespace FenviLix.Mobile.ViewModels.Base
 
                 // Raise Event
                 OnPropertyChanged();
+                OnPropertyChanged(nameof(IsNotBusy));
             }
         }
+
+        /// <summary>
+        /// The inverse of IsBusy, raised together with it, for views that show content only when
+        /// idle.
+        /// </summary>
+        public bool IsNotBusy => !IsBusy;
 
         /// <summary>
         /// It is called when we navigate to a viewmodel and pass data to it

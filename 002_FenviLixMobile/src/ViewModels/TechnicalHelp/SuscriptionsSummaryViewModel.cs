@@ -61,6 +61,26 @@ namespace FenviLix.Mobile.ViewModels.TechnicalHelp
             }
         }
 
+        private bool _isRefreshing;
+
+        /// <summary>
+        /// True while a pull-to-refresh reload runs; the list binds its spinner to it.
+        /// </summary>
+        public bool IsRefreshing
+        {
+            get { return _isRefreshing; }
+            set
+            {
+                if (_isRefreshing == value)
+                {
+                    return;
+                }
+
+                _isRefreshing = value;
+                OnPropertyChanged();
+            }
+        }
+
         #region Commands
 
         private ICommand _planSelectedCommand;
@@ -98,6 +118,23 @@ namespace FenviLix.Mobile.ViewModels.TechnicalHelp
             }
         }
 
+        private ICommand _refreshCommand;
+
+        public ICommand RefreshCommand
+        {
+            get { return _refreshCommand; }
+            set
+            {
+                if (Equals(_refreshCommand, value))
+                {
+                    return;
+                }
+
+                _refreshCommand = value;
+                OnPropertyChanged();
+            }
+        }
+
         #endregion
 
         public SuscriptionsSummaryViewModel(IDialogService dialogService, INavigationService navigationService,
@@ -110,6 +147,7 @@ namespace FenviLix.Mobile.ViewModels.TechnicalHelp
             // caught by the command.
             PlanSelectedCommand = new Command<ExtendedTechnicalHelpPlanInfo>(async plan => await GoToPlanDetails(plan));
             ComparePlansCommand = new AsyncCommand(GoToComparePlans);
+            RefreshCommand = new AsyncCommand(RefreshPlans);
 
             // Starts with an empty collection so the view never binds to null before the load
             // finishes.
@@ -173,6 +211,16 @@ namespace FenviLix.Mobile.ViewModels.TechnicalHelp
                 // Runs on success and failure alike, so the busy indicator is always cleared.
                 IsBusy = false;
             }
+        }
+
+        /// <summary>
+        /// Pull-to-refresh: reloads the plans and then stops the list's spinner.
+        /// </summary>
+        private async Task RefreshPlans()
+        {
+            IsRefreshing = true;
+            await LoadAsyncData();
+            IsRefreshing = false;
         }
 
         private async Task GoToPlanDetails(ExtendedTechnicalHelpPlanInfo plan)

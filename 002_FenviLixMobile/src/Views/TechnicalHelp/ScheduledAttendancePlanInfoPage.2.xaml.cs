@@ -4,14 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace FenviLix.Mobile.Views.TechnicalHelp
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ScheduledAttendancePlanInfoPage : ContentPage
     {
-        public ScheduledAttendancePlanInfoPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the whole layout in code: fixed 48-unit header, scrollable body, auto-sized
         /// footer.
@@ -168,12 +162,20 @@ namespace FenviLix.Mobile.Views.TechnicalHelp
             Content = grid;
         }
 
+        /// <summary>
+        /// Builds one plan card; the page heads the template's ancestor chain so the page-local
+        /// "borderCardColor" is found before the application resources.
+        /// </summary>
+        private object LoadPlanTemplate() => new aa { parentValues = new object[] { this }, root = this }.LoadDataTemplate();
+
         private T StaticResource<T>(string key)
         {
             // Page resources are checked first, so "borderCardColor" resolves locally; any other
             // key must exist in the application resources, or the indexer throws
-            // KeyNotFoundException.
-            return Resources.TryGetValue(key, out var value) ? (T)value : (T)Application.Current.Resources[key];
+            // KeyNotFoundException. Font sizes are OnPlatform<double>, which an unboxing cast
+            // cannot turn into a double, so they are converted first.
+            var value = Resources.TryGetValue(key, out var local) ? local : Application.Current.Resources[key];
+            return value is OnPlatform<double> size ? (T)(object)(double)size : (T)value;
         }
 
         private static string Translate(string key)

@@ -1,9 +1,5 @@
 using Autofac;
-using Essential.Interfaces;
 using LabelHtml.Forms.Plugin.Abstractions;
-using FenviLix.Common.Helpers;
-using FenviLix.Common.Interfaces;
-using FenviLix.Mobile.ViewModels.Navigation;
 using FenviLix.Mobile.ViewModels.TechnicalHelp;
 using System.Collections.Generic;
 using Xamarin.Forms;
@@ -11,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace FenviLix.Mobile.Views.TechnicalHelp
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ScheduledAttendancePlanInfoPage : ContentPage
     {
         private DataTemplate CreateDescriptionItemTemplate()
@@ -52,11 +47,13 @@ namespace FenviLix.Mobile.Views.TechnicalHelp
         {
             // Page resources are checked before application resources, so a key defined on the
             // page overrides the app-wide value.
+            // Font sizes are OnPlatform<double>; they are handed out as plain doubles so the
+            // caller's (double) cast works.
             if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value;
+                return value is OnPlatform<double> size ? (double)size : value;
 
             if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value))
-                return value;
+                return value is OnPlatform<double> appSize ? (double)appSize : value;
 
             // Throwing here means a missing resource fails when a row is built, rather than
             // rendering a label without its size or color.

@@ -9,6 +9,27 @@ namespace FenviLix.Mobile.Views.TechnicalHelp
         private sealed partial class aa
         {
             /// <summary>
+            /// The template's ancestors, nearest first, searched for resources; the page is last.
+            /// </summary>
+            internal object[] parentValues;
+            internal ScheduledAttendancePlanInfoPage root;
+
+            /// <summary>
+            /// Loads one row of a plan's details list; its ancestors are the details template and
+            /// layout, the plan card's root and the outer chain.
+            /// </summary>
+            internal sealed class ab
+            {
+                internal object[] parentValues;
+                internal ScheduledAttendancePlanInfoPage root;
+
+                internal object LoadDataTemplate()
+                {
+                    return root.CreateDescriptionItemTemplate().CreateContent();
+                }
+            }
+
+            /// <summary>
             /// Builds one plan card plus its "how it works" heading and details list, in that order
             /// inside a vertical stack; each call returns a new, unshared tree.
             /// </summary>
@@ -172,22 +193,24 @@ namespace FenviLix.Mobile.Views.TechnicalHelp
             /// <summary>
             /// Looks the key up in each ancestor's resources, nearest first, then falls back to the
             /// application dictionary; Application.Current.Resources throws KeyNotFoundException if
-            /// the key is nowhere.
+            /// the key is nowhere. Font sizes (OnPlatform&lt;double&gt;) come back as doubles, so the
+            /// callers' (double) casts work.
             /// </summary>
             private object GetResource(string key)
             {
+                object value;
                 foreach (object parent in parentValues)
                 {
-                    IResourcesProvider provider = parent as IResourcesProvider;
-                    object value;
-                    // IsResourcesCreated is checked first so the lookup never forces an empty
-                    // resource dictionary into being on an ancestor that has none.
-                    if (provider != null && provider.IsResourcesCreated && provider.Resources.TryGetValue(key, out value))
+                    // Only visual elements carry resources; Xamarin.Forms 5 keeps IResourcesProvider
+                    // internal, so the public Resources property is read (it creates an empty
+                    // dictionary on an ancestor that has none).
+                    if (parent is VisualElement element && element.Resources.TryGetValue(key, out value))
                     {
-                        return value;
+                        return value is OnPlatform<double> size ? (double)size : value;
                     }
                 }
-                return Application.Current.Resources[key];
+                value = Application.Current.Resources[key];
+                return value is OnPlatform<double> appSize ? (double)appSize : value;
             }
         }
     }

@@ -3,15 +3,15 @@ using Xamarin.Forms.Xaml;
 
 namespace FenviLix.Mobile.Views.TechnicalHelp
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ScheduledAttendancePlanInfoPage : ContentPage
     {
         /// <summary>
-        /// Page has no behaviour of its own; content comes entirely from the XAML layout.
+        /// Page has no behaviour of its own and no XAML: its InitializeComponent builds the layout in
+        /// code.
         /// </summary>
         public ScheduledAttendancePlanInfoPage()
         {
-            // Builds the XAML-defined controls; without this call the page renders empty.
+            // Builds the controls in code; without this call the page renders empty.
             InitializeComponent();
         }
     }
