@@ -79,7 +79,7 @@ namespace FenviLix.Mobile.Droid.Services
         /// <param name="name">name</param>
         public void SetUserProperty(string value, string name)
         {
-            _fireBaseAnalyticsInstance.SetUserProperty(value, name);
+            _fireBaseAnalyticsInstance.SetUserProperty(name, value);
         }
 
         public void RegisterSigninEvent()

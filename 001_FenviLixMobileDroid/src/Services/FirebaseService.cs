@@ -3,7 +3,7 @@ using Android.Content;
 using Android.OS;
 using Android.Util;
 using Firebase.Messaging;
-using FenviLix.Mobile.Helpers.Constants;
+using static FenviLix.Mobile.Helpers.Constants;
 using FenviLix.Mobile.Services.LogService;
 using FenviLix.Mobile.Services.Settings;
 using FenviLix.Mobile.ViewModels.Base;
@@ -64,7 +64,7 @@ namespace FenviLix.Mobile.Droid.Services
 
             var notificationBuilder = new AndroidX.Core.App.NotificationCompat.Builder(this)
                 .SetContentTitle(title)
-                .SetSmallIcon(Resource.Drawable.ic_notificacion)
+                .SetSmallIcon(Resource.Drawable.ic_notification)
                 .SetColor(AndroidX.Core.Content.ContextCompat.GetColor(this, Resource.Color.colorPrimary))
                 .SetContentText(body)
                 .SetAutoCancel(true)

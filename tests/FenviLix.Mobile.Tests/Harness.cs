@@ -1,0 +1,74 @@
+// Test harness: the back office hosted in the test process on 127.0.0.1 with a free port, and the app started as
+// the phone starts it (the launcher activity, a fresh personal folder). The app keeps static state, so the tests run
+// one at a time; a test drives the phone from its own thread, synchronously.
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using Backoffice;
+using Microsoft.AspNetCore.Builder;
+using Phone;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace FenviLix.Mobile.Tests
+{
+    public sealed class Harness : IDisposable
+    {
+        private readonly WebApplication _backoffice;
+        private readonly HttpClient _staff;
+
+        public Harness(string home = null)
+        {
+            _backoffice = BackofficeServer.Create(new[] { "--urls", "http://127.0.0.1:0" });
+            _backoffice.StartAsync().GetAwaiter().GetResult();
+            Url = _backoffice.Urls.First();
+            _staff = new HttpClient { BaseAddress = new Uri(Url) };
+            Phone = PhoneDevice.Start(home, Url);
+        }
+
+        public string Url { get; }
+        public PhoneDevice Phone { get; private set; }
+
+        /// <summary>Stops the app and starts it again on the same personal folder, as a second start of the phone.</summary>
+        public void Restart()
+        {
+            var home = Phone.Home;
+            Phone.Dispose();
+            Phone = PhoneDevice.Start(home, Url);
+        }
+
+        /// <summary>A staff call to the back office; returns the answer's body.</summary>
+        public string Staff(HttpMethod method, string path, string json = null)
+        {
+            var request = new HttpRequestMessage(method, path);
+            if (json != null)
+                request.Content = new StringContent(json, Encoding.UTF8, "application/json");
+            var response = _staff.SendAsync(request).GetAwaiter().GetResult();
+            var body = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+            Assert.True(response.IsSuccessStatusCode, $"{method} {path}: {(int)response.StatusCode} {body}");
+            return body;
+        }
+
+        /// <summary>Taps the actionable whose screen text contains <paramref name="text"/>.</summary>
+        public string Tap(string text, string kind = null) => Phone.Tap(Number(text, kind));
+
+        public string Type(string text, string value) => Phone.Type(Number(text, null), value);
+
+        public int Number(string text, string kind)
+        {
+            var actionable = Phone.Find(text, kind);
+            Assert.True(actionable != null, $"nothing actionable shows \"{text}\" on:\n{Phone.Screen}");
+            return actionable.Number;
+        }
+
+        public void Dispose()
+        {
+            Phone?.Dispose();
+            _staff.Dispose();
+            _backoffice.StopAsync().GetAwaiter().GetResult();
+            _backoffice.DisposeAsync().AsTask().GetAwaiter().GetResult();
+        }
+    }
+}
