@@ -56,6 +56,34 @@ namespace FenviLix.Mobile.Tests
 
         public string Type(string text, string value) => Phone.Type(Number(text, null), value);
 
+        public string Pick(string text, int index) => Phone.Pick(Number(text, "picker"), index);
+
+        /// <summary>Signs a new user in from the Login page (terms accepted, no newsletter): the app shows Welcome.</summary>
+        public void SignUp(string name = "Ana Pérez", string email = "ana@example.com")
+        {
+            Type("Escribe tu nombre", name);
+            Type("tucorreo@", email);
+            Phone.Tap(Number("[ ]", "checkbox"));
+            Tap("ENTRAR");
+        }
+
+        /// <summary>From Welcome, fills the member profile (a pool in Madrid, 50 m³, built in <paramref name="year"/>,
+        /// 1 CV drain pump) and saves it: the app shows the member onboarding.</summary>
+        public void BecomeMember(int year = 2015, int province = 31)
+        {
+            Tap("Completar mi perfil");
+            Type("Ej.: 50", "50");
+            Type("Ej.: 2005", year.ToString());
+            Pick("Exterior o interior", 0);
+            Pick("Selecciona tu provincia", province);
+            Type("Ej.: 28001", "28001");
+            Type("Ej.: 600", "600000000");
+            foreach (var question in new[] { "clorador", "manta", "cubierta", "dosificador", "bomba de calor" })
+                Pick(question, 1);
+            Pick("Selecciona la potencia", 0);
+            Tap("Guardar");
+        }
+
         public int Number(string text, string kind)
         {
             var actionable = Phone.Find(text, kind);
