@@ -771,6 +771,7 @@ namespace Phone
                 case CarouselView carousel:
                     WatchCommands(carousel, a.Item);
                     carousel.Position = a.ItemIndex;
+                    carousel.CurrentItem = a.Item;
                     break;
                 case SelectableItemsView selectable:
                     WatchCommands(selectable, a.Item);

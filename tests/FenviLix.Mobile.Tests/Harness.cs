@@ -2,12 +2,15 @@
 // the phone starts it (the launcher activity, a fresh personal folder). The app keeps static state, so the tests run
 // one at a time; a test drives the phone from its own thread, synchronously.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
+using System.Text.Json;
 using Backoffice;
 using Microsoft.AspNetCore.Builder;
 using Phone;
+using Xamarin.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -18,6 +21,12 @@ namespace FenviLix.Mobile.Tests
     {
         private readonly WebApplication _backoffice;
         private readonly HttpClient _staff;
+
+        static Harness()
+        {
+            // Nothing in the app waits on a timer, so a short quiet period is enough to see it idle.
+            PhoneDevice.QuietPeriod = TimeSpan.FromMilliseconds(60);
+        }
 
         public Harness(string home = null)
         {
@@ -59,12 +68,39 @@ namespace FenviLix.Mobile.Tests
         public string Pick(string text, int index) => Phone.Pick(Number(text, "picker"), index);
 
         /// <summary>Signs a new user in from the Login page (terms accepted, no newsletter): the app shows Welcome.</summary>
-        public void SignUp(string name = "Ana Pérez", string email = "ana@example.com")
+        public void SignUp(string name = "Ana Pérez", string email = "ana@example.com", bool newsletter = false)
         {
             Type("Escribe tu nombre", name);
             Type("tucorreo@", email);
             Phone.Tap(Number("[ ]", "checkbox"));
+            if (newsletter)
+                Phone.Tap(Number("[ ]", "checkbox"));
             Tap("ENTRAR");
+        }
+
+        /// <summary>Signs a new user up and skips the profile and the newsletter prompt: the main page, Home tab.
+        /// Returns the user's id in the back office.</summary>
+        public int SignUpToHome()
+        {
+            SignUp();
+            Tap("Ahora no");
+            Tap("No, gracias");
+            return UserId();
+        }
+
+        public int UserId() => int.Parse(Json("/backoffice/users").Single().GetProperty("id").GetString());
+
+        /// <summary>A staff listing of the back office (users, questions, mail...).</summary>
+        public List<JsonElement> Json(string path) =>
+            JsonDocument.Parse(Staff(HttpMethod.Get, path)).RootElement.EnumerateArray().ToList();
+
+        /// <summary>The element and every element below it.</summary>
+        public static IEnumerable<Element> Descendants(Element element)
+        {
+            yield return element;
+            foreach (var child in ((IElementController)element).LogicalChildren)
+                foreach (var descendant in Descendants(child))
+                    yield return descendant;
         }
 
         /// <summary>From Welcome, fills the member profile (a pool in Madrid, 50 m³, built in <paramref name="year"/>,
