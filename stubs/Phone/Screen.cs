@@ -247,6 +247,9 @@ namespace Phone
                     RenderListView(list, depth);
                     return;
                 case CarouselView carousel:
+                    // As the platform does once the items are shown, the item at Position becomes the current one.
+                    if (carousel.CurrentItem == null && carousel.ItemsSource?.Cast<object>().ElementAtOrDefault(carousel.Position) is object first)
+                        carousel.CurrentItem = first;
                     RenderItemsView(carousel, depth, carousel.CurrentItem);
                     return;
                 case ItemsView itemsView:
