@@ -46,8 +46,6 @@ namespace Phone
         private readonly List<string> _allDeviceEvents = new List<string>();
         private readonly List<Exception> _crashes = new List<Exception>();
         private readonly List<(ICommand command, object parameter)> _watched = new List<(ICommand, object)>();
-        private readonly System.Runtime.CompilerServices.ConditionalWeakTable<VisualElement, object> _rendered =
-            new System.Runtime.CompilerServices.ConditionalWeakTable<VisualElement, object>();
         private readonly Dictionary<WebView, string> _loadedWebViews = new Dictionary<WebView, string>();
         private List<Page> _visibleChain = new List<Page>();
         private List<Actionable> _actionables = new List<Actionable>();
@@ -540,7 +538,6 @@ namespace Phone
                 }
                 RunUntilIdle();
                 LoadWebViews();
-                Render();
                 return Screen;
             }
             finally
@@ -617,25 +614,10 @@ namespace Phone
         private void RenderScreen()
         {
             var builder = new ScreenBuilder(EnsureRenderer);
-            var popups = PopupNavigation.Instance.PopupStack;
-            Page top = null;
-            if (popups.Count > 0)
-            {
-                var popup = popups[popups.Count - 1];
-                builder.RenderPage(popup, "popup");
-                var outside = new Actionable(builder.Actionables.Count + 1, "outside", popup) { Text = "(tap outside the popup)" };
-                builder.Actionables.Add(outside);
-                top = popup;
-            }
-            else
-            {
-                var root = Application.Current?.MainPage;
-                var modals = root?.Navigation.ModalStack;
-                if (modals != null && modals.Count > 0)
-                    builder.RenderPage(top = modals[modals.Count - 1], "modal");
-                else if (root != null)
-                    builder.RenderPage(top = root, "page");
-            }
+            var (top, kind) = ShownPage();
+            builder.RenderPage(top, kind);
+            if (top is PopupPage popup)
+                builder.Actionables.Add(new Actionable(builder.Actionables.Count + 1, "outside", popup) { Text = "(tap outside the popup)" });
 
             var sb = new StringBuilder(builder.Text);
             if (top == null)
@@ -673,12 +655,15 @@ namespace Phone
 
         private List<WebView> _pendingWebViews = new List<WebView>();
 
-        // The phone's web view loads what it shows: Navigating then Navigated (a failure while offline).
+        // The phone's web view loads what it shows: Navigating then Navigated (a failure while offline); the screen is
+        // drawn once nothing more is to load.
         private void LoadWebViews()
         {
-            for (var round = 0; round < 3; round++)
+            for (var round = 0; ; round++)
             {
                 Render();
+                if (round == 3)
+                    return;
                 var toLoad = _pendingWebViews.Where(w => w.Source != null &&
                     (!_loadedWebViews.TryGetValue(w, out var loaded) || loaded != ScreenBuilder.WebSource(w.Source))).ToList();
                 if (toLoad.Count == 0)
@@ -728,23 +713,25 @@ namespace Phone
         private bool OnScreen(Element element)
         {
             var builder = new ScreenBuilder(null);
+            var (page, kind) = ShownPage();
+            builder.RenderPage(page, kind);
+            return builder.Actionables.Any(a => a.Element == element);
+        }
+
+        /// <summary>What the screen shows: the top popup, else the top modal, else the main page (null: no app).</summary>
+        private static (Page page, string kind) ShownPage()
+        {
             var popups = PopupNavigation.Instance.PopupStack;
             if (popups.Count > 0)
-                builder.RenderPage(popups[popups.Count - 1], "popup");
-            else
-            {
-                var chain = VisibleChain();
-                if (chain.Count > 0)
-                    builder.RenderPage(chain[0], "page");
-            }
-            return builder.Actionables.Any(a => a.Element == element);
+                return (popups[popups.Count - 1], "popup");
+            var chain = VisibleChain();
+            if (chain.Count == 0)
+                return (null, null);
+            return (chain[0], chain[0] == Application.Current.MainPage ? "page" : "modal");
         }
 
         private void EnsureRenderer(VisualElement element)
         {
-            if (_rendered.TryGetValue(element, out _))
-                return;
-            _rendered.Add(element, null);
             try
             {
                 AndroidSystem.EnsureRenderer(element);

@@ -49,8 +49,9 @@ namespace Phone
 
     internal sealed class ScreenBuilder
     {
-        private static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> ItemViews =
-            new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
+        // The view realised for each item of a list (ItemsView or a third-party items view).
+        private static readonly ConditionalWeakTable<View, Dictionary<object, View>> ItemViews =
+            new ConditionalWeakTable<View, Dictionary<object, View>>();
         private static readonly ConditionalWeakTable<StructuredItemsView, Dictionary<string, View>> HeaderViews =
             new ConditionalWeakTable<StructuredItemsView, Dictionary<string, View>>();
 
@@ -412,30 +413,10 @@ namespace Phone
                     Line(depth, emptyText);
             }
 
-            var views = ItemViews.GetValue(itemsView, _ => new Dictionary<object, View>());
-            foreach (var stale in views.Keys.Where(k => !items.Contains(k)).ToList())
-                views.Remove(stale);
-
-            for (var i = 0; i < items.Count; i++)
-            {
-                var item = items[i];
-                var a = Add("item", itemsView);
-                a.Item = item;
-                a.ItemIndex = i;
-                if (current != null && Equals(current, item))
-                    a.Text = "(current) ";
-                else if (itemsView is SelectableItemsView selectable && IsSelected(selectable, item))
-                    a.Text = "(selected) ";
-                var itemView = ItemView(itemsView, itemsView.ItemTemplate, views, item);
-                a.Host = itemView;
-                Block(a, depth, () =>
-                {
-                    if (itemView != null)
-                        Walk(itemView, depth + 1, true);
-                    else
-                        Line(depth + 1, item?.ToString());
-                });
-            }
+            RenderItems(itemsView, items, itemsView.ItemTemplate, ItemViews.GetValue(itemsView, _ => new Dictionary<object, View>()),
+                (item, i) => current != null && Equals(current, item) ? "(current) "
+                    : itemsView is SelectableItemsView selectable && IsSelected(selectable, item) ? "(selected) " : null,
+                depth);
 
             if (structured != null)
                 RenderHeaderFooter(structured, "footer", structured.Footer, structured.FooterTemplate, depth);
@@ -481,24 +462,29 @@ namespace Phone
             var items = (source.GetValue(view) as IEnumerable)?.Cast<object>().ToList() ?? new List<object>();
             var dataTemplate = template.GetValue(view) as DataTemplate;
             var selectedIndex = type.GetProperty("SelectedIndex")?.GetValue(view) as int?;
-            var views = OtherItemViews.GetValue(view, _ => new Dictionary<object, View>());
+            RenderItems(view, items, dataTemplate, ItemViews.GetValue(view, _ => new Dictionary<object, View>()),
+                (item, i) => selectedIndex == i ? "(current) " : null, depth);
+            return true;
+        }
+
+        /// <summary>
+        /// The items of a list, each numbered and realised from the template with the item as BindingContext (one view
+        /// kept per item, as the renderer reuses it); <paramref name="mark"/> notes the current or selected one.
+        /// </summary>
+        private void RenderItems(View list, List<object> items, DataTemplate template, Dictionary<object, View> views,
+            Func<object, int, string> mark, int depth)
+        {
             foreach (var stale in views.Keys.Where(k => !items.Contains(k)).ToList())
                 views.Remove(stale);
 
             for (var i = 0; i < items.Count; i++)
             {
                 var item = items[i];
-                var a = Add("item", view);
+                var a = Add("item", list);
                 a.Item = item;
                 a.ItemIndex = i;
-                if (selectedIndex == i)
-                    a.Text = "(current) ";
-                View itemView = null;
-                if (dataTemplate != null && !views.TryGetValue(item, out itemView))
-                {
-                    itemView = CreateContent(dataTemplate, item, view) as View;
-                    views[item] = itemView;
-                }
+                a.Text = mark(item, i);
+                var itemView = ItemView(list, template, views, item);
                 a.Host = itemView;
                 Block(a, depth, () =>
                 {
@@ -508,19 +494,15 @@ namespace Phone
                         Line(depth + 1, item?.ToString());
                 });
             }
-            return true;
         }
 
-        private static readonly ConditionalWeakTable<View, Dictionary<object, View>> OtherItemViews =
-            new ConditionalWeakTable<View, Dictionary<object, View>>();
-
-        private static View ItemView(ItemsView itemsView, DataTemplate template, Dictionary<object, View> views, object item)
+        private static View ItemView(View list, DataTemplate template, Dictionary<object, View> views, object item)
         {
             if (template == null)
                 return null;
             if (item != null && views.TryGetValue(item, out var existing))
                 return existing;
-            var view = CreateContent(template, item, itemsView) as View;
+            var view = CreateContent(template, item, list) as View;
             if (item != null && view != null)
                 views[item] = view;
             return view;

@@ -215,11 +215,13 @@ namespace Android.Host
             element.IsPlatformEnabled = true;
             if (renderers.TryGetValue(element, out _))
                 return;
+            // Looked up once per element, even when making its renderer fails; none registered is remembered as null.
+            renderers.Add(element, null);
             var handler = Registrar.Registered.GetHandlerTypeForObject(element);
             if (handler == null || !typeof(IVisualElementRenderer).IsAssignableFrom(handler))
                 return;
             var renderer = (IVisualElementRenderer)Activator.CreateInstance(handler, (Context)activities.Last());
-            renderers.Add(element, renderer);
+            renderers.AddOrUpdate(element, renderer);
             renderer.SetElement(element);
         }
 
