@@ -118,17 +118,18 @@ namespace FenviLix.Mobile.Tests
             Assert.IsType<PremiumProfileView>(app.Phone.TopPage);
         }
 
-        // Rules of Login: an invalid e-mail blocks the sign-in with its message; without the terms the terms popup
-        // asks for them, and accepting ticks the box.
+        // Rules of Login: an empty name and an invalid e-mail block the sign-in, each field with its own message;
+        // without the terms the terms popup asks for them, and accepting ticks the box.
         [Fact]
-        public void SignIn_InvalidEmail_IsBlockedWithItsMessage()
+        public void SignIn_EmptyNameAndInvalidEmail_AreBlockedWithTheirMessages()
         {
             using var app = new Harness();
 
-            app.SignUp(email: "ana@example");
+            app.SignUp(name: "", email: "ana@example");
 
             Assert.IsType<LoginView>(app.Phone.TopPage);
-            Assert.Contains("El correo electrónico no es válido.", app.Phone.Screen);
+            Assert.Contains("Username should not be empty", app.Phone.Screen);
+            Assert.Contains("El email no es válido", app.Phone.Screen);
             Assert.Equal("[]", app.Staff(HttpMethod.Get, "/backoffice/users"));
         }
 

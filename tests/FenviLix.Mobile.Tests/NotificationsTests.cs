@@ -19,12 +19,7 @@ namespace FenviLix.Mobile.Tests
         public void Avisos_ListsStaffNotificationAndWeather_DetailShowsBody_BackShowsItRead()
         {
             using var app = new Harness();
-            app.SignUp(newsletter: true);
-            app.Staff(HttpMethod.Post, "/backoffice/notifications", Offer);
-            app.Staff(HttpMethod.Put, "/backoffice/weather/Madrid", "{\"weatherAlarmType\":\"Rain\"}");
-            MemberToHome(app);
-
-            app.Phone.Tab(3);
+            OfferAndRainToAvisos(app);
             Assert.Contains("Aviso para mañana en MADRID\nAviso por lluvia", app.Phone.Screen);
             Assert.Contains("2 notificaciones\n1\n", app.Phone.Screen); // the unread one counted, plus the weather card
             Assert.Contains("image: dot_notification | Cloro en oferta", app.Phone.Screen);
@@ -83,6 +78,22 @@ namespace FenviLix.Mobile.Tests
             Assert.True(app.Phone.Wait(users.HasUnreadWeatherNotification()));
         }
 
+        // A new alarm pulled in while Avisos is shown is unread: the badge counts it, and the text counts the
+        // visible weather card once.
+        [Fact]
+        public void Pull_NewWeatherAlarmIsUnread_CountedOnceInTheText()
+        {
+            using var app = new Harness();
+            OfferAndRainToAvisos(app);
+            Assert.Contains("2 notificaciones\n1\n", app.Phone.Screen);
+
+            app.Staff(HttpMethod.Put, "/backoffice/weather/Madrid", "{\"weatherAlarmType\":\"Heat\"}");
+            ((Xamarin.Forms.IListViewController)app.Phone.Find("Cloro en oferta", "item").Element).SendRefreshing();
+            app.Phone.Refresh();
+
+            Assert.Contains("2 notificaciones\n2\n", app.Phone.Screen);
+        }
+
         [Fact]
         public void NonMember_SeesTheNoPremiumText()
         {
@@ -118,6 +129,16 @@ namespace FenviLix.Mobile.Tests
             Assert.DoesNotContain("Completa tu perfil para recibir avisos del tiempo", app.Phone.Screen);
         }
 
+
+        /// <summary>A member with one staff notification and tomorrow's rain alarm in Madrid, on the Avisos tab.</summary>
+        private static void OfferAndRainToAvisos(Harness app)
+        {
+            app.SignUp(newsletter: true);
+            app.Staff(HttpMethod.Post, "/backoffice/notifications", Offer);
+            app.Staff(HttpMethod.Put, "/backoffice/weather/Madrid", "{\"weatherAlarmType\":\"Rain\"}");
+            MemberToHome(app);
+            app.Phone.Tab(3);
+        }
 
         /// <summary>From Welcome, becomes a member with a recent pool in Madrid and reaches Home past the review reminder.</summary>
         private static void MemberToHome(Harness app)

@@ -172,6 +172,8 @@ namespace FenviLix.Mobile.Tests
             var veryLow = Analyse(app, 40, 100, 7.4, chlorine: 0.2).ChlorineResult;
             Assert.Equal((TypeWaterAnalysisResult.Low, 2312, "cloro_plus"), (veryLow.TypeWaterAnalysisResult, veryLow.AmbProcedureId, veryLow.ProductName));
             Assert.Contains("añade 300 gramos de ClorShock", veryLow.SolutionMessage); // 6 g per m³ under 0.5 ppm
+            Assert.Contains("bajar el cloro", high.Note);
+            Assert.Null(veryLow.Note); // the note on lowering chlorine is for high chlorine only
 
             Assert.Contains("añade 250 gramos de ClorShock", Analyse(app, 40, 100, 7.4, chlorine: 0.8).ChlorineResult.SolutionMessage); // 5 g per m³
 

@@ -24,9 +24,7 @@ namespace FenviLix.Mobile.Droid.Services
             try
             {
                 source = File.OpenRead(dbpath);
-                // OpenWrite does not truncate an existing file, so copying over a larger old
-                // export leaves its trailing bytes in place.
-                destination = File.OpenWrite(GetAccessibleFilesPath() + "/" + dbFileName);
+                destination = File.Create(GetAccessibleFilesPath() + "/" + dbFileName);
                 byte[] bufferProgress = new byte[16384];
                 int current = 0;
                 while ((current = source.Read(bufferProgress, 0, bufferProgress.Length)) > 0)

@@ -48,9 +48,9 @@ namespace FenviLix.Mobile.Validations
                     return;
 
                 _isValid = value;
-                // Errors are cleared whenever IsValid flips. Validate fills Errors before setting
-                // IsValid, so this runs while errors are present.
-                _errors.Clear();
+                // Errors are cleared only when the value turns valid; Validate fills them first.
+                if (value)
+                    _errors.Clear();
 
                 //Raise event
                 OnPropertyChanged();
@@ -77,9 +77,10 @@ namespace FenviLix.Mobile.Validations
                 Errors.Add(item);
             }
 
-            // Set after Errors is filled. When this flips true to false, the IsValid setter clears
-            // the messages just added.
+            // Set after Errors is filled; the messages stay while the value is invalid.
             IsValid = !Errors.Any();
+            // The collection stays the same, so its bindings are told to read it again.
+            OnPropertyChanged(nameof(Errors));
 
             return IsValid;
         }

@@ -449,9 +449,9 @@ namespace FenviLix.Mobile.ViewModels
         }
         
         /// <summary>
-        /// Example: 2 unread items plus an unread weather alert give 3, so the badge shows 3. If
-        /// the alert is also visible, the text reads "4 notificaciones", because a visible alert is
-        /// counted again in the text total but not in the badge.
+        /// Example: 2 unread items plus an unread weather alert give 3, so the badge shows 3. The
+        /// text counts a visible alert once, so it reads "3 notificaciones" too; a visible alert
+        /// already read adds one to the text but not to the badge.
         /// </summary>
         private async Task SetNotificationUnreadedLenght(List<Notification> localNotifications)
         {
@@ -465,7 +465,7 @@ namespace FenviLix.Mobile.ViewModels
                 unreadedNotificationLenght = unreadedNotificationLenght + 1;
             }
 
-            int totalNotificationsLenght = IsWeatherVisible
+            int totalNotificationsLenght = IsWeatherVisible && !hasUnreadWeatherNotification
                 ? unreadedNotificationLenght + 1
                 : unreadedNotificationLenght;
 

@@ -317,7 +317,6 @@ namespace FenviLix.Mobile.Services.WaterAnalysis
             waterAnalysisResult.ImportantMessage = "Recomendamos <b>prescindir del baño </b>hasta que este valor sea corregido";
             waterAnalysisResult.SolutionMessage = "Para normalizar el valor, <b>añade " + ConverterUtil.GetDoubleStringWithoutDecimals(addChlorPlusInGrams) + " gramos de ClorShock o Chloryte</b>";
             waterAnalysisResult.WarningMessage = "Una vez hayas vertido en la piscina las cantidades indicadas de productos, espera 24 horas para realizar el próximo análisis.";
-            waterAnalysisResult.Note = "Si quieres bajar el cloro de forma natural (si puedes esperar), desconecta el clorador y deja ventilar la piscina sin lona al menos 4 días";
         }
 
         private int GetChlorineInGramsByValueToUpload(double chlorineValue)
