@@ -94,8 +94,9 @@ namespace FenviLix.Mobile.Tests
             app.SignUp();
             app.BecomeMember();
 
-            var views = AndroidSystem.AnalyticsEvents.Where(e => e.Key == "Navigation").Select(e => e.Value["item_name"]);
-            Assert.Equal(new[] { "ExtendedSplashView", "LoginView", "WelcomeView", "PremiumProfileView", "OnBoardingMemberView" }, views);
+            var views = AndroidSystem.AnalyticsEvents.Where(e => e.Key == "Navigation").Select(e => e.Value["ViewModel"] + "/" + e.Value["View"]);
+            Assert.Equal(new[] { "ExtendedSplashViewModel/ExtendedSplashView", "LoginViewModel/LoginView", "WelcomeViewModel/WelcomeView",
+                "PremiumProfileViewModel/PremiumProfileView", "OnBoardingMemberViewModel/OnBoardingMemberView" }, views);
             Assert.Equal("50", AndroidSystem.AnalyticsUserProperties["POOL_CAPACITY"]);
             Assert.Equal("Madrid", AndroidSystem.AnalyticsUserProperties["POOL_PROVINCE"]);
         }

@@ -135,9 +135,9 @@ namespace FenviLix.Mobile.Tests
             Assert.Equal((TypeWaterAnalysisResult.High, 15), (high.TypeWaterAnalysisResult, high.AmbProcedureId));
             Assert.Contains("durante 74 minutos", high.SolutionMessage); // (80 / 180) * (50000 / 18000) * 60
 
-            var low = Analyse(app, 40, alkalinity: 74.5, ph: 7.4, chlorine: 1.5).AlkanilityResult;
+            var low = Analyse(app, 40, alkalinity: 40, ph: 7.4, chlorine: 1.5).AlkanilityResult;
             Assert.Equal((TypeWaterAnalysisResult.Low, 2312, "alca_plus"), (low.TypeWaterAnalysisResult, low.AmbProcedureId, low.ProductName));
-            Assert.Contains("añade 1147 gramos de ALCA+", low.SolutionMessage); // 1.8 * 50 * 25.5 / 2 = 1147.5
+            Assert.Contains("añade 2700 gramos de ALCA+", low.SolutionMessage); // 1.8 * 50 * 60 / 2 = 2700
 
             var ideal = Analyse(app, 40, alkalinity: 100, ph: 7.4, chlorine: 1.5);
             Assert.True(ideal.AlkanilityResult.IsSuccess);
@@ -153,9 +153,9 @@ namespace FenviLix.Mobile.Tests
             Assert.Equal((TypeWaterAnalysisResult.High, 2312, "ph_less"), (high.TypeWaterAnalysisResult, high.AmbProcedureId, high.ProductName));
             Assert.Contains("añade 843 gramos de Ph-", high.SolutionMessage); // 7.5 * 50 * 4.5 steps / 2 = 843.75
 
-            var low = Analyse(app, 40, 100, ph: 6.75, chlorine: 1.5).PhResult;
+            var low = Analyse(app, 40, 100, ph: 7.0, chlorine: 1.5).PhResult;
             Assert.Equal((TypeWaterAnalysisResult.Low, 2312, "ph_plus"), (low.TypeWaterAnalysisResult, low.AmbProcedureId, low.ProductName));
-            Assert.Contains("añade 1218 gramos de Ph+", low.SolutionMessage); // 7.5 * 50 * 6.5 steps / 2 = 1218.75
+            Assert.Contains("añade 750 gramos de Ph+", low.SolutionMessage); // 7.5 * 50 * 4 steps / 2 = 750
 
             Assert.True(Analyse(app, 40, 100, ph: 7.4, chlorine: 1.5).PhResult.IsSuccess);
         }

@@ -33,12 +33,10 @@ namespace FenviLix.Mobile.Droid.Services
 
             var bundle = new Bundle();
 
-            // Every pair writes the same two keys, so only the last entry in iteration order
-            // survives in the bundle. For example, {A:1, B:2} is logged as item_id=B, item_name=2.
+            // Each pair goes under its own key. For example, {A:1, B:2} is logged as A=1, B=2.
             foreach (var prop in properties)
             {
-                bundle.PutString("item_id", prop.Key);
-                bundle.PutString("item_name", prop.Value);
+                bundle.PutString(prop.Key, prop.Value);
             }
 
             _fireBaseAnalyticsInstance.LogEvent(eventName, bundle);

@@ -138,7 +138,7 @@ namespace FenviLix.Mobile.Services.WaterAnalysis
             // The 1.8 factor times m3 times the gap is halved, as the inline note says, so the
             // dose matches 10 mg/L per step; for example, 50 m3 and a gap of 20 give 1.8*50*20/2 =
             // 900 g.
-            double addAlcaPlusInGrams = (1.8f * _poolCapacity * equilibrium) / 2; // Importante: dividir entre 2 para calcular 10mg/L
+            double addAlcaPlusInGrams = (1.8 * _poolCapacity * equilibrium) / 2; // Importante: dividir entre 2 para calcular 10mg/L
 
             waterAnalysisResult.ProductName = "alca_plus";
             waterAnalysisResult.ProductShopUrl = "https://www.poolshop.example/producto/incrementador-alcalinidad-ctx-21-alka/";
@@ -211,9 +211,9 @@ namespace FenviLix.Mobile.Services.WaterAnalysis
         private void PhMethodToDownload(WaterAnalysisResult waterAnalysisResult, double equilibriumValue, double phValue)
         {
             waterAnalysisResult.TypeWaterAnalysisResult = TypeWaterAnalysisResult.High;
-            // Counts 0.1 pH steps in the gap; 0.1f is a float, so 0.4 gives a little under 4
-            // steps.
-            double multiplyFor01 = equilibriumValue / 0.1f;
+            // Counts 0.1 pH steps in the gap; the gap's own rounding can leave it a hair under a
+            // whole step (7.8 - 7.4 gives 3.99...).
+            double multiplyFor01 = equilibriumValue / 0.1;
             // 7.5 g per m3 per 0.1 step, halved; for example, 50 m3 and 4 steps give 7.5*50*4/2 =
             // 750 g.
             double addPhLessInGrams = (7.5 * _poolCapacity * multiplyFor01) / 2;
@@ -239,7 +239,7 @@ namespace FenviLix.Mobile.Services.WaterAnalysis
             if (alkalinityTypeResult != TypeWaterAnalysisResult.Low)
             {
                 waterAnalysisResult.AmbProcedureId = 2312;
-                double multiplyFor01 = equilibriumValue / 0.1f;
+                double multiplyFor01 = equilibriumValue / 0.1;
                 addPhPlusInGrams = (7.5 * _poolCapacity * multiplyFor01) / 2;
 
                 waterAnalysisResult.ProductName = "ph_plus";
