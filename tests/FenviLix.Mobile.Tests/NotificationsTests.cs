@@ -24,6 +24,10 @@ namespace FenviLix.Mobile.Tests
             Assert.Contains("2 notificaciones\n1\n", app.Phone.Screen); // the unread one counted, plus the weather card
             Assert.Contains("image: dot_notification | Cloro en oferta", app.Phone.Screen);
 
+            app.Tap("Cloro rápido", "button"); // a recommended product opens its shop page
+            Assert.Contains("Browser (External) opened https://www.poolshop.example/producto/cloro-rapido-de-choque-dicloro-granulado-clorshock-ctx-200gr-cubo-de-5-kg/",
+                app.Phone.DeviceEvents);
+
             app.Tap("Cloro en oferta", "item");
             Assert.IsType<NotificationDetailsView>(app.Phone.TopPage);
             Assert.Contains("Descuento del 20%", app.Phone.Screen);
