@@ -10,6 +10,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Input;
+using Android.Host;
 using Xamarin.Forms;
 
 namespace Phone
@@ -276,6 +277,14 @@ namespace Phone
 
             if (element is View other && RenderOtherItems(other, depth))
                 return;
+
+            // A view its renderer draws as an ImageView (the zoom image): the drawable that ImageView holds.
+            if (element is View drawn && AndroidSystem.GetRenderer(drawn) is global::Android.Views.ViewGroup renderer &&
+                renderer.ChildCount > 0 && renderer.GetChildAt(0) is global::Android.Widget.ImageView imageView)
+            {
+                Line(depth, "image: " + (AndroidSystem.ResourceName("drawable", imageView.ImageResource) ?? "(none)"));
+                return;
+            }
 
             // Other controls (stand-ins of third-party views): the text they carry, then their children.
             var textProperty = element.GetType().GetProperty("Text");

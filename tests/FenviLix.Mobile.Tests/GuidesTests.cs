@@ -2,7 +2,6 @@
 // procedure link, the zoomed image, Finalizar / close); then the rules the guides rest on.
 using System.Collections.Generic;
 using System.Linq;
-using FenviLix.Mobile.Controls;
 using FenviLix.Mobile.CustomExceptions;
 using FenviLix.Mobile.Services.Amb;
 using FenviLix.Mobile.ViewModels.Base;
@@ -38,7 +37,7 @@ namespace FenviLix.Mobile.Tests
 
             app.Tap("amb_llaves_abierta_cerrada");
             Assert.IsType<AbmImageView>(app.Phone.TopPage);
-            Assert.Contains(Harness.Descendants(app.Phone.TopPage).OfType<ZoomImage>(), i => i.Source == "amb_llaves_abierta_cerrada");
+            Assert.Contains("image: amb_llaves_abierta_cerrada", app.Phone.Screen); // drawn by ZoomImageRenderer
             app.Tap("ic_nav_arrow_black");
             Assert.IsType<AmbDetailView>(app.Phone.TopPage);
 

@@ -29,6 +29,8 @@
 //                                                       activity as Context, and sets its Element. LoadApplication
 //                                                       calls it for the application's MainPage whenever that is set.
 //     IVisualElementRenderer GetRenderer(VisualElement element)   that renderer, or null.
+//     string ResourceName(string type, int id)          the name of the app's resource of that type ("drawable")
+//                                                       with that id (what an ImageView holds), or null.
 //     IReadOnlyList<KeyValuePair<string, IReadOnlyDictionary<string,string>>> AnalyticsEvents
 //     IReadOnlyDictionary<string,string> AnalyticsUserProperties     what FirebaseAnalytics recorded.
 //   public sealed class PostedNotification { int Id; string Title; string Text; string ChannelId; bool AutoCancel;
@@ -227,6 +229,8 @@ namespace Android.Host
 
         public static IVisualElementRenderer GetRenderer(VisualElement element) =>
             renderers.TryGetValue(element, out var renderer) ? renderer : null;
+
+        public static string ResourceName(string type, int id) => Package?.NameOf(type, id);
 
         // Framework resources ("android:id/search_plate") get ids of the phone's own, the same for the same name.
         internal static int FrameworkId(string typeAndName)
