@@ -255,6 +255,21 @@ namespace Phone
             return Act(() => SelectItem(a));
         }
 
+        /// <summary>Pulls list N down, as Android's swipe-to-refresh does: the list starts refreshing, which runs its
+        /// RefreshCommand.</summary>
+        public string Pull(int n)
+        {
+            var a = Get(n);
+            if (a.Kind != "pull")
+                throw new PhoneException($"[{n}] ({a.Kind}) is not a list that can be pulled.");
+            var list = (ListView)a.Element;
+            return Act(() =>
+            {
+                Watch(list.RefreshCommand, null);
+                ((IListViewController)list).SendRefreshing();
+            });
+        }
+
         /// <summary>Shows tab N (1-based, as the Tabs line lists them).</summary>
         public string Tab(int n)
         {
@@ -409,6 +424,8 @@ namespace Phone
                 }
                 case "select":
                     return Select(Number(rest));
+                case "pull":
+                    return Pull(Number(rest));
                 case "tab":
                     return Tab(Number(rest));
                 case "back":
@@ -429,7 +446,7 @@ namespace Phone
                 case "screen":
                     return Refresh();
                 default:
-                    throw new PhoneException($"Unknown command \"{verb}\". Commands: tap N, type N TEXT, pick N INDEX, select N, tab N, back, answer TEXT, push TITLE|BODY, open-notification, offline, online, quit.");
+                    throw new PhoneException($"Unknown command \"{verb}\". Commands: tap N, type N TEXT, pick N INDEX, select N, pull N, tab N, back, answer TEXT, push TITLE|BODY, open-notification, offline, online, screen, quit.");
             }
         }
 

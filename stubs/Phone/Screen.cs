@@ -27,13 +27,13 @@ namespace Phone
 
         public int Number { get; }
 
-        /// <summary>button, entry, editor, search, picker, checkbox, switch, tap, span, item, toolbar.</summary>
+        /// <summary>button, entry, editor, search, picker, checkbox, switch, tap, span, item, pull, toolbar.</summary>
         public string Kind { get; }
 
         /// <summary>What the screen shows for it (one line).</summary>
         public string Text { get; internal set; }
 
-        /// <summary>The element acted on (a Span for "span", the ListView/ItemsView for "item").</summary>
+        /// <summary>The element acted on (a Span for "span", the ListView/ItemsView for "item" and "pull").</summary>
         public Element Element { get; }
 
         /// <summary>For "span": the label holding the span. For "item": the realised cell or item view.</summary>
@@ -326,6 +326,13 @@ namespace Phone
         private void RenderListView(ListView list, int depth)
         {
             var controller = (IListViewController)list;
+            // A list with pull-to-refresh is numbered for the pull command (Android's swipe-to-refresh).
+            if (list.IsPullToRefreshEnabled)
+            {
+                var pull = Add("pull", list);
+                pull.Text = "(pull to refresh)" + (list.IsRefreshing ? " (refreshing)" : "") + Disabled(controller.RefreshAllowed);
+                Line(depth, $"[{pull.Number}] pull: {pull.Text}");
+            }
             Walk(controller.HeaderElement, depth, false);
 
             // A ListView that retains its cells keeps them in TemplatedItems; one that recycles them makes a new cell

@@ -35,7 +35,7 @@ namespace FenviLix.Mobile.Tests
             app.Phone.Back();
             Assert.IsType<NotificationsView>(app.Phone.TopPage);
             Assert.DoesNotContain("dot_notification", app.Phone.Screen);
-            Assert.Contains("1 notificaciones\nAviso para mañana", app.Phone.Screen); // no unread badge left
+            Assert.Contains("1 notificaciones\n[1] pull: (pull to refresh)\n", app.Phone.Screen); // no unread badge left
         }
 
         // A second start refreshes the list from the server (id, title and time only): the notification read before
@@ -92,8 +92,7 @@ namespace FenviLix.Mobile.Tests
             Assert.Contains("2 notificaciones\n1\n", app.Phone.Screen);
 
             app.Staff(HttpMethod.Put, "/backoffice/weather/Madrid", "{\"weatherAlarmType\":\"Heat\"}");
-            ((Xamarin.Forms.IListViewController)app.Phone.Find("Cloro en oferta", "item").Element).SendRefreshing();
-            app.Phone.Refresh();
+            app.Phone.Pull(app.Number("pull to refresh", "pull"));
 
             Assert.Contains("2 notificaciones\n2\n", app.Phone.Screen);
         }

@@ -145,10 +145,8 @@ namespace FenviLix.Mobile.Tests
             Assert.Null(app.Phone.Find("Tablón de Ayuda", "item"));
 
             GrantPlan(app, 1);
-            var list = (ListView)app.Phone.TopPage.FindByName("suscriptionSummaryList");
-            list.BeginRefresh(); // the user pulls the list down
-            app.Phone.Refresh();
-            Assert.False(list.IsRefreshing);
+            app.Phone.Pull(app.Number("pull to refresh", "pull"));
+            Assert.Contains("(pull to refresh)\n", app.Phone.Screen); // no longer refreshing
 
             app.Phone.Select(app.Number("Tablón de Ayuda", "item"));
             Assert.IsType<SuscriptionDetailsPage>(app.Phone.TopPage);
