@@ -102,17 +102,6 @@ namespace Backoffice
                 }
             });
 
-            app.MapGet("/api/PremiumProfile/UpdateMobilePhone/{phone}/{userId}", (string phone, string userId) =>
-            {
-                lock (s.Gate)
-                {
-                    if (!int.TryParse(userId, out var id) || !s.Profiles.TryGetValue(id, out var profile))
-                        return NotFound("Perfil no encontrado.");
-                    profile.MobilePhone = phone;
-                    return Ok(phone);
-                }
-            });
-
             // Help board questions
             app.MapPost("/api/question/CreateQuestion", async (HttpRequest request) =>
             {
@@ -147,11 +136,6 @@ namespace Backoffice
             app.MapGet("/api/notification/GetMostRecent", () =>
             {
                 lock (s.Gate) return Ok(s.Notifications.OrderByDescending(n => n.SendTime).Take(20).ToList());
-            });
-
-            app.MapGet("/api/notification/{platform}", (string platform) =>
-            {
-                lock (s.Gate) return Ok(s.Notifications.OrderByDescending(n => n.SendTime).ToList());
             });
 
             app.MapGet("/api/notification/{id}/{platform}", (string id, string platform) =>

@@ -43,7 +43,6 @@ namespace Phone
         private readonly IWebProxy _previousProxy;
         private readonly HttpWatch _http;
         private readonly List<string> _deviceEvents = new List<string>();
-        private readonly List<string> _allDeviceEvents = new List<string>();
         private readonly List<Exception> _crashes = new List<Exception>();
         private readonly List<(ICommand command, object parameter)> _watched = new List<(ICommand, object)>();
         private readonly Dictionary<WebView, string> _loadedWebViews = new Dictionary<WebView, string>();
@@ -111,9 +110,6 @@ namespace Phone
         /// <summary>What the device did (browser, launcher, share sheet, notification, web view) since the last command.</summary>
         public IReadOnlyList<string> DeviceEvents => _deviceEvents;
 
-        /// <summary>Everything the device did since the start.</summary>
-        public IReadOnlyList<string> AllDeviceEvents => _allDeviceEvents;
-
         /// <summary>Exceptions that escaped the app on the main thread (a real phone would show "app stopped").</summary>
         public IReadOnlyList<Exception> Crashes => _crashes;
 
@@ -144,7 +140,7 @@ namespace Phone
         // ================================================================ commands
 
         /// <summary>Taps actionable N: a button (Clicked + Command), a tap gesture (its Command and Tapped), a check box
-        /// or switch (toggles), an entry (focuses it), a list item (as select), a toolbar item, outside a popup.</summary>
+        /// (toggles), an entry (focuses it), a list item (as select), a toolbar item, outside a popup.</summary>
         public string Tap(int n)
         {
             var a = Get(n);
@@ -161,15 +157,8 @@ namespace Phone
                         Watch(button.Command, button.CommandParameter);
                         button.SendClicked();
                         break;
-                    case ImageButton imageButton:
-                        Watch(imageButton.Command, imageButton.CommandParameter);
-                        imageButton.SendClicked();
-                        break;
                     case CheckBox check:
                         check.IsChecked = !check.IsChecked;
-                        break;
-                    case Switch sw:
-                        sw.IsToggled = !sw.IsToggled;
                         break;
                     case Span span:
                         foreach (var tap in span.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
@@ -604,7 +593,7 @@ namespace Phone
             while (page != null && !chain.Contains(page))
             {
                 chain.Add(page);
-                page = page is FlyoutPage flyout ? flyout.Detail : (page as IPageContainer<Page>)?.CurrentPage;
+                page = (page as IPageContainer<Page>)?.CurrentPage;
             }
             return chain;
         }
@@ -861,7 +850,6 @@ namespace Phone
             lock (_deviceEvents)
             {
                 _deviceEvents.Add(what);
-                _allDeviceEvents.Add(what);
             }
         }
 

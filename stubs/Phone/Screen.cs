@@ -27,7 +27,7 @@ namespace Phone
 
         public int Number { get; }
 
-        /// <summary>button, entry, editor, search, picker, checkbox, switch, tap, span, item, pull, toolbar.</summary>
+        /// <summary>button, entry, editor, search, picker, checkbox, tap, span, item, pull, toolbar.</summary>
         public string Kind { get; }
 
         /// <summary>What the screen shows for it (one line).</summary>
@@ -102,9 +102,6 @@ namespace Phone
                     Line(0, tabs.ToString());
                     RenderPage(tabbed.CurrentPage, "tab");
                     return;
-                case FlyoutPage flyout:
-                    RenderPage(flyout.Detail, kind);
-                    return;
             }
 
             Header(page, kind);
@@ -176,13 +173,6 @@ namespace Phone
                     Line(depth, $"[{a.Number}] button: {a.Text}");
                     return;
                 }
-                case ImageButton imageButton:
-                {
-                    var a = Add("button", imageButton);
-                    a.Text = ImageName(imageButton.Source) + Disabled(imageButton.IsEnabled);
-                    Line(depth, $"[{a.Number}] button: {a.Text}");
-                    return;
-                }
                 case SearchBar search:
                 {
                     var a = Add("search", search);
@@ -212,13 +202,6 @@ namespace Phone
                     Line(depth, $"[{a.Number}] checkbox {a.Text}");
                     return;
                 }
-                case Switch sw:
-                {
-                    var a = Add("switch", sw);
-                    a.Text = sw.IsToggled ? "on" : "off";
-                    Line(depth, $"[{a.Number}] switch {a.Text}");
-                    return;
-                }
                 case Picker picker:
                 {
                     var a = Add("picker", picker);
@@ -230,9 +213,6 @@ namespace Phone
                     Line(depth + 1, "items: " + string.Join(", ", items.Select((s, i) => $"{i}:{s}")));
                     return;
                 }
-                case DatePicker date:
-                    Line(depth, "date: " + date.Date.ToString(date.Format ?? "d"));
-                    return;
                 case Image image:
                     if (inTappable)
                         Line(depth, "image: " + ImageName(image.Source));
@@ -397,21 +377,8 @@ namespace Phone
 
         private void RenderCell(Cell cell, int depth, Actionable item)
         {
-            switch (cell)
-            {
-                case ViewCell viewCell:
-                    Walk(viewCell.View, depth, item != null);
-                    break;
-                case TextCell textCell:
-                    Line(depth, string.IsNullOrEmpty(textCell.Detail) ? textCell.Text : $"{textCell.Text} / {textCell.Detail}");
-                    break;
-                case SwitchCell switchCell:
-                    Line(depth, $"{switchCell.Text}: {(switchCell.On ? "on" : "off")}");
-                    break;
-                case EntryCell entryCell:
-                    Line(depth, $"{entryCell.Label} {Quote(entryCell.Text)}");
-                    break;
-            }
+            if (cell is ViewCell viewCell)
+                Walk(viewCell.View, depth, item != null);
         }
 
         private void RenderItemsView(ItemsView itemsView, int depth, object current)
@@ -421,14 +388,6 @@ namespace Phone
                 RenderHeaderFooter(structured, "header", structured.Header, structured.HeaderTemplate, depth);
 
             var items = itemsView.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
-            if (items.Count == 0)
-            {
-                if (itemsView.EmptyView is View emptyView)
-                    Walk(emptyView, depth, false);
-                else if (itemsView.EmptyView is string emptyText)
-                    Line(depth, emptyText);
-            }
-
             RenderItems(itemsView, items, itemsView.ItemTemplate, ItemViews.GetValue(itemsView, _ => new Dictionary<object, View>()),
                 (item, i) => current != null && Equals(current, item) ? "(current) "
                     : itemsView is SelectableItemsView selectable && IsSelected(selectable, item) ? "(selected) " : null,
@@ -526,8 +485,6 @@ namespace Phone
 
         private static object CreateContent(DataTemplate template, object item, BindableObject container)
         {
-            if (template is DataTemplateSelector selector)
-                template = selector.SelectTemplate(item, container);
             var content = template?.CreateContent();
             if (content is ViewCell cell)
                 content = cell.View;
@@ -605,8 +562,6 @@ namespace Phone
             {
                 case null: return "(image)";
                 case FileImageSource file: return file.File;
-                case UriImageSource uri: return uri.Uri?.ToString();
-                case FontImageSource font: return font.Glyph;
                 default: return source.GetType().Name;
             }
         }

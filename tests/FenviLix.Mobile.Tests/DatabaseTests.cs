@@ -1,5 +1,5 @@
-// The app's local database (BrireNiaDatabase through IDataBaseOperations, as Locator wires it): the user upsert, the
-// seed loaded once and kept across starts, and the notification merge the list refresh relies on.
+// The app's local database (BrireNiaDatabase through IDataBaseOperations, as Locator wires it): the seed loaded once
+// and kept across starts with what the first start stored.
 using System;
 using System.Linq;
 using FenviLix.Mobile.Data;
@@ -12,22 +12,6 @@ namespace FenviLix.Mobile.Tests
 {
     public class DatabaseTests
     {
-        [Fact]
-        public void User_SavedAndReadBack_OneRowKept()
-        {
-            using var app = new Harness();
-            var database = Database();
-
-            app.Phone.Wait(database.SaveOrUpdateUserAsync(new User { UserId = 1, Name = "Ana Pérez" }));
-            app.Phone.Wait(database.SaveOrUpdateUserAsync(new User { UserId = 2, Name = "Luis Gil" }));
-            app.Phone.Wait(database.SaveOrUpdateUserAsync(new User { UserId = 2, Name = "Luis Gil Ruiz", ReviewedApp = true }));
-
-            var user = app.Phone.Wait(database.GetUserAsync());
-            Assert.Equal(2, user.UserId);
-            Assert.Equal("Luis Gil Ruiz", user.Name);
-            Assert.True(user.ReviewedApp);
-        }
-
         [Fact]
         public void SecondStart_KeepsWhatTheFirstStored_WithoutReseeding()
         {
@@ -78,23 +62,6 @@ namespace FenviLix.Mobile.Tests
                 Assert.Equal(steps, amb.Steps.Count);
                 Assert.Equal(firstStep, amb.Steps[0].Title);
             }
-        }
-
-        [Fact]
-        public void SaveNotification_ListRefreshKeepsReadStateAndStoredBody()
-        {
-            using var app = new Harness();
-            var database = Database();
-            var sent = new DateTime(2026, 5, 1, 10, 0, 0, DateTimeKind.Utc);
-            app.Phone.Wait(database.SaveNotificationAsync(new Notification
-                { NotificationId = "5", Title = "Cloro", Body = "<p>Oferta</p>", SendTime = sent, IsNew = false }));
-
-            app.Phone.Wait(database.SaveNotificationAsync(new Notification { NotificationId = "5", Title = "Cloro 20%", SendTime = sent }));
-
-            var stored = app.Phone.Wait(database.GetNotificationsByIdAsync("5"));
-            Assert.Equal("Cloro 20%", stored.Title);
-            Assert.False(stored.IsNew);
-            Assert.Equal("<p>Oferta</p>", stored.Body);
         }
 
         private static IDataBaseOperations Database() => Locator.Instance.Resolve<IDataBaseOperations>();

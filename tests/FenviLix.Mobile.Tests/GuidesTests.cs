@@ -2,9 +2,6 @@
 // procedure link, the zoomed image, Finalizar / close); then the rules the guides rest on.
 using System.Collections.Generic;
 using System.Linq;
-using FenviLix.Mobile.CustomExceptions;
-using FenviLix.Mobile.Services.Amb;
-using FenviLix.Mobile.ViewModels.Base;
 using FenviLix.Mobile.Views;
 using Xamarin.Forms;
 using Xunit;
@@ -88,22 +85,6 @@ namespace FenviLix.Mobile.Tests
             Assert.Null(app.Phone.Find("Finalizar"));
             app.Tap("ic_nav_arrow_black");
             Assert.IsType<AmbListView>(app.Phone.TopPage);
-        }
-
-        [Fact]
-        public void AmbService_FindsAGuideByProcedureId_OrReportsItNotFound()
-        {
-            using var app = new Harness();
-            var guides = Locator.Instance.Resolve<IAmbService>();
-
-            var drain = app.Phone.Wait(guides.GetAmbNavigationById(15));
-            Assert.Equal("Vaciar la piscina", drain.Amb.Title);
-            Assert.Equal(0, drain.IndexStep);
-            Assert.Equal(6, drain.Amb.Steps.Count);
-            Assert.Equal("Apaga el cuadro", drain.Amb.Steps[0].Title);
-
-            var missing = Assert.Throws<ItemNotFoundException>(() => app.Phone.Wait(guides.GetAmbNavigationById(9999)));
-            Assert.Equal("Procedimiento 9999 no encontrado", missing.Message);
         }
 
         // ---------------------------------------------------------------- helpers

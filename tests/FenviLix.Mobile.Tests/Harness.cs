@@ -21,6 +21,7 @@ namespace FenviLix.Mobile.Tests
     {
         private readonly WebApplication _backoffice;
         private readonly HttpClient _staff;
+        private readonly List<Exception> _crashes = new List<Exception>();
 
         static Harness()
         {
@@ -44,6 +45,7 @@ namespace FenviLix.Mobile.Tests
         public void Restart()
         {
             var home = Phone.Home;
+            _crashes.AddRange(Phone.Crashes);
             Phone.Dispose();
             Phone = PhoneDevice.Start(home, Url);
         }
@@ -127,12 +129,17 @@ namespace FenviLix.Mobile.Tests
             return actionable.Number;
         }
 
+        /// <summary>Stops the app and the back office; fails the test if the app crashed (an exception escaped on its
+        /// main thread).</summary>
         public void Dispose()
         {
+            if (Phone != null)
+                _crashes.AddRange(Phone.Crashes);
             Phone?.Dispose();
             _staff.Dispose();
             _backoffice.StopAsync().GetAwaiter().GetResult();
             _backoffice.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            Assert.True(_crashes.Count == 0, "the app crashed:\n" + string.Join("\n", _crashes));
         }
     }
 }

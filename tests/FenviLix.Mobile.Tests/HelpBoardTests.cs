@@ -78,13 +78,19 @@ namespace FenviLix.Mobile.Tests
 
             app.Tap("Enviar una consulta");
             Assert.IsType<SendQuestionView>(app.Phone.TopPage);
-            app.Type("Escribe aquí tu consulta", "¿Qué pH es el ideal?");
+            app.Type("Escribe aquí tu consulta", "Mi agua está \"verde\" <urgente>");
             app.Tap("Enviar consulta");
 
             var stored = app.Json("/backoffice/questions").Single();
-            Assert.Equal("¿Qué pH es el ideal?", stored.GetProperty("senderQuestion").GetString());
+            Assert.Equal("Mi agua está \"verde\" <urgente>", stored.GetProperty("senderQuestion").GetString());
             Assert.Equal(user, stored.GetProperty("userId").GetInt32());
-            Assert.Equal("Consulta Tablón de ayuda", app.Json("/backoffice/mail").Single().GetProperty("subject").GetString());
+            var mail = app.Json("/backoffice/mail").Single();
+            Assert.Equal(("Consulta Tablón de ayuda", Constants.SendGridSettings.EmailTo),
+                (mail.GetProperty("subject").GetString(), mail.GetProperty("to").GetString()));
+            var html = mail.GetProperty("html").GetString(); // the user's values HTML-encoded in the body
+            Assert.DoesNotContain("<urgente>", html);
+            Assert.Contains("<li>Nombre: Ana Pérez</li><li>Email: ana@example.com</li>", WebUtility.HtmlDecode(html));
+            Assert.Contains("<li>Consulta: Mi agua está \"verde\" <urgente></li>", WebUtility.HtmlDecode(html));
 
             app.Phone.Answer("OK");
             Assert.IsType<HelpBoardPage>(app.Phone.TopPage);
@@ -145,29 +151,6 @@ namespace FenviLix.Mobile.Tests
         }
 
         // ---------------------------------------------------------------- the question's mail (SendGrid)
-
-        [Fact]
-        public void QuestionMail_CarriesNameEmailAndQuestion_HtmlEncoded()
-        {
-            using var app = new Harness();
-            var user = app.SignUpToHome();
-            GrantHelpBoardPlan(app, user);
-            OpenBoard(app);
-
-            app.Tap("Enviar una consulta");
-            app.Type("Escribe aquí tu consulta", "Mi agua está \"verde\" <urgente>");
-            app.Tap("Enviar consulta");
-
-            var mail = app.Json("/backoffice/mail").Single();
-            var html = mail.GetProperty("html").GetString();
-            Assert.Equal("Consulta Tablón de ayuda", mail.GetProperty("subject").GetString());
-            Assert.Equal(Constants.SendGridSettings.EmailTo, mail.GetProperty("to").GetString());
-            Assert.DoesNotContain("<urgente>", html);
-            var text = WebUtility.HtmlDecode(html);
-            Assert.Contains("<li>Nombre: Ana Pérez</li>", text);
-            Assert.Contains("<li>Email: ana@example.com</li>", text);
-            Assert.Contains("<li>Consulta: Mi agua está \"verde\" <urgente></li>", text);
-        }
 
         [Fact]
         public void QuestionMail_Failing_ShowsAnError_AndTheQuestionIsAlreadyStored()

@@ -99,10 +99,6 @@ namespace FenviLix.Mobile.Controls
             base.OnPropertyChanged(propertyName);
             if (propertyName == IsValidProperty.PropertyName)
                 CheckValidity();
-            // A style sets LineColor after construction: the normal colour follows it while the
-            // entry is not focused and valid.
-            else if ((propertyName == LineColorProperty.PropertyName || propertyName == TextColorProperty.PropertyName) && !IsFocused && IsValid)
-                ResetLineColor();
         }
 
         private void OnFocused(object sender, FocusEventArgs e)

@@ -16,7 +16,7 @@ namespace FenviLix.Mobile.Converters
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return !(value is bool b && b);
+            return null;
         }
     }
 }

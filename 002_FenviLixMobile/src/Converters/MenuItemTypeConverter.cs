@@ -7,7 +7,7 @@ namespace FenviLix.Mobile.Converters
     public class MenuItemTypeConverter : IValueConverter
     {
         /// <summary>
-        /// Gives the MenuItemType name as text and parses it back.
+        /// Gives the MenuItemType name as text.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
@@ -16,7 +16,7 @@ namespace FenviLix.Mobile.Converters
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return Enum.Parse(typeof(Models.MenuItemType), value.ToString());
+            return null;
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Android part of Xamarin.Essentials (Xamarin.Essentials.Platform; the shared part is
-// stubs/Xamarin.Essentials). Init keeps the activity and gives AppInfo the installed package's versionName, as
-// Essentials reads it from the package manager on a phone.
+// stubs/Xamarin.Essentials). Init gives AppInfo the installed package's versionName, as Essentials reads it from
+// the package manager on a phone.
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
@@ -9,11 +9,8 @@ namespace Xamarin.Essentials
 {
     public static class Platform
     {
-        public static Activity CurrentActivity { get; private set; }
-
         public static void Init(Activity activity, Bundle bundle)
         {
-            CurrentActivity = activity;
             AppInfo.VersionString = activity.PackageManager.GetPackageInfo(activity.PackageName, 0).VersionName;
         }
 
