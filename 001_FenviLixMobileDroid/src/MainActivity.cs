@@ -160,8 +160,8 @@ namespace FenviLix.Mobile.Droid
                 if (string.IsNullOrEmpty(settingsService.DeviceToken))
                 {
                     // The token getter is called by reflection on the Java result object. If the
-                    // call fails or returns null, the empty catch below swallows the error and no
-                    // token is saved.
+                    // call fails or returns null, the catch below logs the error and no token is
+                    // saved.
                     var deviceToken = result.Class.GetMethod("getToken").Invoke(result).ToString();
                     if (!string.IsNullOrEmpty(deviceToken))
                     {
@@ -169,8 +169,9 @@ namespace FenviLix.Mobile.Droid
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Log.Error("Debug", $"Error OnSuccess: {ex.Message}");
             }
         }
 

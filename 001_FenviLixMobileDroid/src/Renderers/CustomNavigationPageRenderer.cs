@@ -55,7 +55,7 @@ namespace FenviLix.Mobile.Droid.Renderers
                 // Every child except the toolbar is stretched over the whole area, so page content
                 // lies underneath the toolbar.
                 if (!(child is Toolbar))
-                    child.Layout(0, 0, r, b);
+                    child.Layout(0, 0, width, height);
 
             }
         }

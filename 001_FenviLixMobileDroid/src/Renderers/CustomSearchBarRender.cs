@@ -43,8 +43,8 @@ namespace FenviLix.Mobile.Droid.Renderers
 
                 var IconCloseId = searchView.Context.Resources.GetIdentifier("android:id/search_close_btn", null, null);
                 var closeView = searchView.FindViewById(IconCloseId);
-                // The handler is added each time the element changes, and no code here ever
-                // removes it.
+                // Removed first, so a control kept across element changes holds the handler once.
+                closeView.Click -= CloseBtn_Click;
                 closeView.Click += CloseBtn_Click;
                 (closeView as ImageView).SetImageResource(Resource.Drawable.ic_close);
 

@@ -14,8 +14,8 @@ namespace FenviLix.Mobile.Droid.Services
         }
 
         /// <summary>
-        /// The database file is copied in 16 KB chunks to a folder on external storage. Failures
-        /// are swallowed, so the caller gets no sign that the copy failed.
+        /// The database file is copied in 16 KB chunks to a folder on external storage. A failure
+        /// reaches the caller.
         /// </summary>
         public void ExportDatabase(string dbpath, string dbFileName)
         {
@@ -31,9 +31,6 @@ namespace FenviLix.Mobile.Droid.Services
                 {
                     destination.Write(bufferProgress, 0, current);
                 }
-            }
-            catch (Exception)
-            {
             }
             finally
             {
