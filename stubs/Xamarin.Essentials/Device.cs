@@ -56,15 +56,21 @@ namespace Xamarin.Essentials
 
     public struct DisplayInfo
     {
-        public DisplayInfo(double height) => Height = height;
+        public DisplayInfo(double height, double density)
+        {
+            Height = height;
+            Density = density;
+        }
 
         public double Height { get; }
+
+        public double Density { get; }
     }
 
     public static class DeviceDisplay
     {
         // A 1080 x 1920 phone screen at density 3, in physical pixels.
-        public static DisplayInfo MainDisplayInfo => new DisplayInfo(1920);
+        public static DisplayInfo MainDisplayInfo => new DisplayInfo(1920, 3);
     }
 
     public enum BrowserLaunchMode
@@ -84,7 +90,7 @@ namespace Xamarin.Essentials
 
     public static class Launcher
     {
-        // The URI is taken as given (e.g. whatsapp://send?phone=...&text=... with raw spaces and accents).
+        // The URI is taken as given (e.g. whatsapp://send?phone=...&text=...).
         public static Task OpenAsync(string uri)
         {
             DeviceActions.Report($"Launcher opened {uri}");

@@ -97,7 +97,7 @@ namespace FenviLix.Mobile.Tests
             app.Phone.Tab(2);
             app.Tap("videollamada");
             app.Tap("Solicitar por WhatsApp");
-            Assert.Contains(app.Phone.DeviceEvents, e => e.Contains("Hola mi nombre es: Ana Gómez,"));
+            Assert.Contains(app.Phone.DeviceEvents, e => e.Contains(System.Uri.EscapeDataString("Hola mi nombre es: Ana Gómez,")));
         }
 
         [Fact]

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using Android.Host;
 using Android.OS;
@@ -140,6 +142,28 @@ namespace FenviLix.Mobile.Tests
             }
         }
 
+        // A create-or-update that fails (no network just then) keeps no registration id, so the next start registers.
+        [Fact]
+        public void PushRegistration_FailedCreateIsRetriedAtNextStart()
+        {
+            var proxy = HttpClient.DefaultProxy;
+            HttpClient.DefaultProxy = new FailOnce("CreateOrUpdateRegistrationId");
+            try
+            {
+                using var app = new Harness();
+                app.SignUp();
+                Assert.DoesNotContain("\"tags\"", app.Staff(HttpMethod.Get, "/backoffice/registrations"));
+
+                app.Restart();
+
+                Assert.Contains("\"tags\":[\"default\"]", app.Staff(HttpMethod.Get, "/backoffice/registrations"));
+            }
+            finally
+            {
+                HttpClient.DefaultProxy = proxy;
+            }
+        }
+
         // Opening Login (as a start does when the back office no longer knows the user) clears the local profile,
         // and with it the device's registration.
         [Fact]
@@ -153,6 +177,25 @@ namespace FenviLix.Mobile.Tests
 
             Assert.IsType<LoginView>(app.Phone.TopPage);
             Assert.Equal("[]", app.Staff(HttpMethod.Get, "/backoffice/registrations"));
+        }
+
+        /// <summary>The network fails the first request whose path holds <c>path</c>; everything else goes through.</summary>
+        private sealed class FailOnce : IWebProxy
+        {
+            private readonly string _path;
+            private bool _failed;
+
+            public FailOnce(string path) => _path = path;
+
+            public ICredentials Credentials { get; set; }
+
+            public Uri GetProxy(Uri destination)
+            {
+                _failed = true;
+                return new Uri("http://offline.invalid");
+            }
+
+            public bool IsBypassed(Uri host) => _failed || !host.AbsolutePath.Contains(_path);
         }
     }
 }

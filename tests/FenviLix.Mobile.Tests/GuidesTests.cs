@@ -47,6 +47,7 @@ namespace FenviLix.Mobile.Tests
             Assert.IsType<NonPremiumUserMessageView>(app.Phone.TopPage);
             app.Tap("Ahora no");
             Assert.IsType<AmbListView>(app.Phone.TopPage);
+            Assert.Equal(640, app.HeightRequestOf("ambList")); // the screen's 1920 px at density 3
         }
 
         [Fact]

@@ -122,6 +122,9 @@ namespace FenviLix.Mobile.Tests
             Tap("Guardar");
         }
 
+        /// <summary>The height the page on top asks for its view named <paramref name="name"/>.</summary>
+        public double HeightRequestOf(string name) => ((VisualElement)Phone.TopPage.FindByName(name)).HeightRequest;
+
         public int Number(string text, string kind)
         {
             var actionable = Phone.Find(text, kind);

@@ -36,6 +36,7 @@ namespace FenviLix.Mobile.Tests
 
             OpenBoard(app);
             Assert.IsType<HelpBoardPage>(app.Phone.TopPage);
+            Assert.Equal(640, app.HeightRequestOf("helpBoardList")); // the screen's 1920 px at density 3
             Assert.Contains("Tienes activo el plan Tablón de Ayuda", app.Phone.Screen);
             Assert.Contains("Consultas respondidas: 1", app.Phone.Screen);
 
@@ -199,6 +200,19 @@ namespace FenviLix.Mobile.Tests
             Assert.Equal("Limpia el filtro cada semana.", hit.Summary);
             Assert.Equal("¿cada cuánto limpio el <b>filtro</b>?", hit.HtmlTitle);
             Assert.Equal("¿Cada cuánto limpio el FILTRO?", hit.Title);
+        }
+
+        // An empty keyword lists every question, and a question with no title is found by its answer.
+        [Fact]
+        public void SearchService_EmptyKeywordListsAll_AndAnUntitledQuestionMatchesByItsAnswer()
+        {
+            using var app = new Harness();
+            var search = Locator.Instance.Resolve<ISearchService>();
+            var board = Board();
+            board.Add(new Question { Id = 3, Content = "<p>Revisa el pH.</p>" });
+
+            Assert.Equal(new[] { 1, 2, 3 }, search.GetQuestionsFilered("", board).Select(f => f.ItemId));
+            Assert.Equal(3, Assert.Single(search.GetQuestionsFilered("ph", board)).ItemId);
         }
 
         // ---------------------------------------------------------------- helpers

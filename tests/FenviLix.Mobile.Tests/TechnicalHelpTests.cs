@@ -86,16 +86,17 @@ namespace FenviLix.Mobile.Tests
 
             var opened = Assert.Single(app.Phone.DeviceEvents, e => e.StartsWith("Launcher opened"));
             Assert.StartsWith("Launcher opened whatsapp://send?phone=+34600000000&text=", opened);
-            Assert.Contains("Hola mi nombre es: Ana María Pérez,", opened);
+            Assert.Contains(Uri.EscapeDataString("Hola mi nombre es: Ana María Pérez,"), opened);
         }
 
         [Fact]
-        public void PoolServices_ServiceOpensItsPage_AndQuoteRequestReachesTheBackOffice()
+        public void PoolServices_ServiceOpensItsPage_AndQuoteRequestReachesTheBackOffice_OrShowsTheError()
         {
             using var app = new Harness();
             var user = app.SignUpToHome();
             app.Phone.Tab(2);
             app.Tap("Servicios para tu piscina");
+            Assert.Equal(640, app.HeightRequestOf("serviceList")); // the screen's 1920 px at density 3
 
             app.Tap("Cubiertas", "tap");
             Assert.Contains(app.Phone.DeviceEvents, e => e.Contains("Browser") &&
@@ -110,6 +111,13 @@ namespace FenviLix.Mobile.Tests
             Assert.Equal("Solicita presupuesto de servicios para piscinas",
                 app.Json("/backoffice/mail").Single().GetProperty("subject").GetString());
             Assert.IsType<TechnicalHelpView>(app.Phone.TopPage);
+
+            app.Tap("Servicios para tu piscina");
+            app.Phone.Offline();
+            app.Tap("Pedir presupuesto");
+            var alert = Assert.IsType<Xamarin.Forms.Internals.AlertArguments>(Assert.Single(app.Phone.Dialogs));
+            Assert.Equal("Ha ocurrido un error", alert.Message);
+            Assert.IsType<PoolServicesPage>(app.Phone.TopPage);
         }
 
         [Fact]
@@ -141,6 +149,7 @@ namespace FenviLix.Mobile.Tests
 
             app.Tap("1 plan activo");
             Assert.IsType<SuscriptionsSummaryPage>(app.Phone.TopPage);
+            Assert.Equal(640, app.HeightRequestOf("suscriptionSummaryList")); // the screen's 1920 px at density 3
             Assert.NotNull(app.Phone.Find("Asistencia Técnica Premium", "item"));
             Assert.Null(app.Phone.Find("Tablón de Ayuda", "item"));
 

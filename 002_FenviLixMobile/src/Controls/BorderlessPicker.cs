@@ -162,8 +162,9 @@ namespace FenviLix.Mobile.Controls
         protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             base.OnPropertyChanged(propertyName);
-            // Keeps the underline in step with IsValid whenever that property changes.
+            // Keeps the underline in step with IsValid, and with LineColor set after construction.
             if (propertyName == IsValidProperty.PropertyName) CheckValidity();
+            else if (propertyName == LineColorProperty.PropertyName && !IsFocused) ResetLineColor();
         }
 
         private void OnFocused(object sender, FocusEventArgs e)

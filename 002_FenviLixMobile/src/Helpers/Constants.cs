@@ -83,7 +83,7 @@ namespace FenviLix.Mobile.Helpers
             /// $(title), $(body) and $(data) are template placeholders filled per message. On
             /// Android everything travels in a data payload; on iOS the alert goes in aps.
             /// </summary>
-            public static string FCMTemplateBody = "{\"data\": { \"title\": \"$(title)\", \"body\": \"$(body)\", \"content\": \"$(data)\" }";
+            public static string FCMTemplateBody = "{\"data\": { \"title\": \"$(title)\", \"body\": \"$(body)\", \"content\": \"$(data)\" }}";
             public static string APNTemplateBody = "{\"aps\":{\"alert\": { \"title\": \"$(title)\", \"body\": \"$(body)\" }, \"sound\":\"default\" }, \"data\": \"$(data)\"}";
         }
 

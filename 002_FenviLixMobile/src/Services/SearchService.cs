@@ -22,7 +22,7 @@ namespace FenviLix.Mobile.Services
                 {
                     ItemId = x.Id,
                     Title = x.Title,
-                    HtmlTitle = x.Title.ToLower().Replace(keywordSearch.ToLower(), "<b>" + keywordSearch.ToLower() + "</b>"),
+                    HtmlTitle = keywordSearch == string.Empty ? x.Title?.ToLower() : x.Title?.ToLower().Replace(keywordSearch.ToLower(), "<b>" + keywordSearch.ToLower() + "</b>"),
                     Summary = ConverterUtil.StripHTML(x.Content)
                 }).ToList();
 

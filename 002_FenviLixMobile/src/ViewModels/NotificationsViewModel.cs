@@ -342,9 +342,8 @@ namespace FenviLix.Mobile.ViewModels
         }
 
         /// <summary>
-        /// Only members get past the first check. IsPremium, IsDeafultCountry and IsWeatherVisible
-        /// are only ever set to true here and never reset, so a later refresh that finds no alert
-        /// keeps the earlier one on screen.
+        /// Only members get past the first check. IsPremium is only ever set to true here; a later
+        /// refresh that finds no alert hides the earlier one.
         /// </summary>
         private async Task LoadWeatherNotifications()
         {
@@ -377,6 +376,10 @@ namespace FenviLix.Mobile.ViewModels
                     // The saved id is what HasUnreadWeatherNotification later depends on, together
                     // with the clearing done in OnAppearing.
                     await SaveLastWeatherNotificationId(weatherLastNotification.Id);
+                }
+                else
+                {
+                    IsWeatherVisible = false;
                 }
             }
         }

@@ -173,7 +173,7 @@ namespace FenviLix.Mobile.ViewModels
 
         /// <summary>
         /// Steps run in order: open the site, post the request, send the email, go back; the first
-        /// failure stops the rest and is only logged, with no message shown to the user.
+        /// failure stops the rest, is logged and shown to the user.
         /// </summary>
         private async Task BudgetRequest()
         {
@@ -190,6 +190,7 @@ namespace FenviLix.Mobile.ViewModels
             catch (Exception e)
             {
                 LoggerService.LogError(e);
+                await ShowGenericErrorMessage(Resources.GeneralDialogErrorTitle);
             }
             finally
             {

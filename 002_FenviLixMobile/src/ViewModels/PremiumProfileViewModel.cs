@@ -523,9 +523,8 @@ namespace FenviLix.Mobile.ViewModels
                     countriesSelectedIndex = value;
                     OnPropertyChanged(nameof(CountriesSelectedIndex));
                     // CountriesSource is filled asynchronously by SetCountries, so an index can
-                    // arrive before the list exists; the index itself is not range-checked against
-                    // Count.
-                    if (CountriesSource != null && CountriesSource.Count > 0)
+                    // arrive before the list exists; -1 means no selection.
+                    if (CountriesSource != null && countriesSelectedIndex >= 0 && countriesSelectedIndex < CountriesSource.Count)
                     {
                         // Provinces only apply when the selected country entry is "España"; this
                         // flag gates both the province validation in Validate and the

@@ -82,8 +82,8 @@ namespace FenviLix.Mobile.ViewModels
                 // lands in the catch below.
                 var phone = "whatsapp://send?phone=+34600000000";
 
-                // The message is appended without URL encoding, so spaces and accents go into the
-                // link as raw text.
+                // The message is URL-encoded, so spaces, accents, '&' or '#' in the name keep the
+                // link whole.
                 var text = $"Hola mi nombre es: {userName}, Solicito una asistenca técnica por vídeo llamada." +
                            $"Quedo a la espera de la respuesta de un técnico de FENVILIX." +
                            "Gracias!";
@@ -91,7 +91,7 @@ namespace FenviLix.Mobile.ViewModels
                 // The text is a constant built above, so this check is always true.
                 if (!string.IsNullOrWhiteSpace(text))
                 {
-                    phone += "&text=" + text;
+                    phone += "&text=" + System.Uri.EscapeDataString(text);
                 }
 
                 await _launcherService.OpenAsync(phone);

@@ -10,8 +10,9 @@ namespace FenviLix.Mobile.Views
         {
             InitializeComponent();
 
-            // Height is in pixels, read once here; ambList exists only after InitializeComponent.
-            ambList.HeightRequest = Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Height;
+            // Height is in pixels, read once here and divided by the density; ambList exists only
+            // after InitializeComponent.
+            ambList.HeightRequest = Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Height / Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Density;
         }
     }
 }

@@ -10,9 +10,9 @@ namespace FenviLix.Mobile.Views
         public PoolServicesPage()
         {
             InitializeComponent();
-            // DeviceDisplay height is in physical pixels, not device-independent units, so the
-            // list is usually taller than the screen.
-            serviceList.HeightRequest = DeviceDisplay.MainDisplayInfo.Height;
+            // DeviceDisplay height is in physical pixels; divided by the density it is in
+            // device-independent units, the screen's height.
+            serviceList.HeightRequest = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density;
         }
     }
 }

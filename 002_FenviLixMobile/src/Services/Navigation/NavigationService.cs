@@ -234,11 +234,11 @@ namespace FenviLix.Mobile.Services.Navigation
         {
             var mainPage = Application.Current.MainPage as CustomNavigationPage;
 
-            if (mainPage != null)
+            if (mainPage != null && mainPage.Navigation.NavigationStack.Count > 1)
             {
-                // Removes the top page of the navigation stack.
+                // Removes the page under the one shown, which stays on screen.
                 mainPage.Navigation.RemovePage(
-                    mainPage.Navigation.NavigationStack[mainPage.Navigation.NavigationStack.Count - 1]);
+                    mainPage.Navigation.NavigationStack[mainPage.Navigation.NavigationStack.Count - 2]);
             }
 
             return Task.FromResult(true);

@@ -130,8 +130,8 @@ namespace FenviLix.Mobile.Services.PushNotifications
                     return false;
                 }
 
-                // The id is stored before create-or-update runs, so it stays stored even if that
-                // step fails, and EnsureRegistration then won't retry.
+                // The id is stored before create-or-update runs and cleared if that step fails, so
+                // EnsureRegistration retries.
                 _settingService.RegistrationId = await GetRegistrationIdAsync(deviceToken);
 
                 _loggerService.RegisterCustomEvent("PushNotifications_Registration", new Dictionary<string, string>{
@@ -144,12 +144,14 @@ namespace FenviLix.Mobile.Services.PushNotifications
                 var isOk = await CreateOrUpdateRegistrationAsync(_settingService.RegistrationId, deviceRegistration);
                 if (!isOk)
                 {
+                    _settingService.RegistrationId = string.Empty;
                     _loggerService.LogError(new Exception("[PushNotification] CreateOrUpdateRegistrationAsync failed"));
                 }
                 return isOk;
             }
             catch (Exception ex)
             {
+                _settingService.RegistrationId = string.Empty;
                 _loggerService.LogError(ex);
                 return false;
             }
@@ -171,12 +173,14 @@ namespace FenviLix.Mobile.Services.PushNotifications
                 var isOk = await UpdateRegistrationAsync(_settingService.RegistrationId, provinceName, deviceRegistration);
                 if (!isOk)
                 {
+                    _settingService.RegistrationId = string.Empty;
                     _loggerService.LogError(new Exception($"[PushNotification] CreateOrUpdateRegistrationAsync failed for: {provinceName}"));
                 }
                 return isOk;
             }
             catch (Exception ex)
             {
+                _settingService.RegistrationId = string.Empty;
                 _loggerService.LogError(ex);
                 return false;
             }

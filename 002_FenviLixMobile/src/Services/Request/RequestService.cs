@@ -31,12 +31,13 @@ namespace FenviLix.Mobile.Services.Request
         }
 
         /// <summary>
-        /// Every call builds a new HttpClient; the token is used only when it is not empty.
+        /// Every call builds a new HttpClient and disposes of it with its response; the token is
+        /// used only when it is not empty.
         /// </summary>
         public async Task<TResult> GetAsync<TResult>(string uri, string token = "")
         {
-            HttpClient httpClient = CreateHttpClient(token);
-            var response = await httpClient.GetAsync(uri);
+            using HttpClient httpClient = CreateHttpClient(token);
+            using var response = await httpClient.GetAsync(uri);
 
             await HandleResponse(response);
             var serialized = await response.Content.ReadAsStringAsync();
@@ -50,7 +51,7 @@ namespace FenviLix.Mobile.Services.Request
 
         public async Task<TResult> PostAsync<TRequest, TResult>(string uri, TRequest data, string token = "", string baseUri = "")
         {
-            HttpClient httpClient = CreateHttpClient(token, baseUri);
+            using HttpClient httpClient = CreateHttpClient(token, baseUri);
             string serialized = string.Empty;
             // A string payload is sent as-is without JSON encoding. A null payload is serialized
             // to the text "null".
@@ -63,7 +64,7 @@ namespace FenviLix.Mobile.Services.Request
                 serialized = JsonConvert.SerializeObject(data, _serializerSettings);
             }
             var content = new StringContent(serialized, Encoding.UTF8, "application/json");
-            var response = await httpClient.PostAsync(uri, content);
+            using var response = await httpClient.PostAsync(uri, content);
 
             await HandleResponse(response);
             var responseData = await response.Content.ReadAsStringAsync();
@@ -77,10 +78,10 @@ namespace FenviLix.Mobile.Services.Request
 
         public async Task<TResult> PutAsync<TRequest, TResult>(string uri, TRequest data, string token = "")
         {
-            HttpClient httpClient = CreateHttpClient(token);
+            using HttpClient httpClient = CreateHttpClient(token);
             string serialized = await Task.Run(() => JsonConvert.SerializeObject(data, _serializerSettings));
             var content = new StringContent(serialized, Encoding.UTF8, "application/json");
-            var response = await httpClient.PutAsync(uri, content);
+            using var response = await httpClient.PutAsync(uri, content);
 
             await HandleResponse(response);
             var responseData = await response.Content.ReadAsStringAsync();
