@@ -162,9 +162,10 @@ namespace FenviLix.Mobile.Controls
         protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             base.OnPropertyChanged(propertyName);
-            // Keeps the underline in step with IsValid, and with LineColor set after construction.
+            // Keeps the underline in step with IsValid, and with LineColor set after construction
+            // while the picker is neither focused nor invalid.
             if (propertyName == IsValidProperty.PropertyName) CheckValidity();
-            else if (propertyName == LineColorProperty.PropertyName && !IsFocused) ResetLineColor();
+            else if (propertyName == LineColorProperty.PropertyName && !IsFocused && IsValid) ResetLineColor();
         }
 
         private void OnFocused(object sender, FocusEventArgs e)
