@@ -100,6 +100,21 @@ namespace FenviLix.Mobile.Tests
             Assert.Contains(app.Phone.DeviceEvents, e => e.Contains(System.Uri.EscapeDataString("Hola mi nombre es: Ana Gómez,")));
         }
 
+        // A user who skipped the first profile and completes it from the profile tab keeps the name typed there.
+        [Fact]
+        public void EditProfile_AfterSkippingTheFirstProfile_SavesTheNewName()
+        {
+            using var app = new Harness();
+            app.SignUpToHome();
+            app.Phone.Tab(4);
+
+            app.Type("Tu nombre", "Ana Gómez");
+            app.SaveProfile();
+
+            Assert.IsType<OnBoardingMemberView>(app.Phone.TopPage);
+            Assert.Contains("\"name\":\"Ana Gómez\"", app.Staff(HttpMethod.Get, "/backoffice/users"));
+        }
+
         [Fact]
         public void NonMemberUpsell_NotNowCloses_CompleteOpensProfile()
         {

@@ -110,6 +110,12 @@ namespace FenviLix.Mobile.Tests
         public void BecomeMember(int year = 2015, int province = 31)
         {
             Tap("Completar mi perfil");
+            SaveProfile(year, province);
+        }
+
+        /// <summary>On the profile page, fills the pool data as <see cref="BecomeMember"/> says and saves it.</summary>
+        public void SaveProfile(int year = 2015, int province = 31)
+        {
             Type("Ej.: 50", "50");
             Type("Ej.: 2005", year.ToString());
             Pick("Exterior o interior", 0);

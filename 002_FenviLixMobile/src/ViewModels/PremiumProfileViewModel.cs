@@ -889,8 +889,8 @@ namespace FenviLix.Mobile.ViewModels
                     var premiumProfile = CreatePremiumProfile();
 
                     // Members update both account data and the pool profile and return to the main
-                    // view; first-time users only save the pool profile and continue to
-                    // onboarding.
+                    // view; other users save the pool profile, and the account data when its fields
+                    // are shown, and continue to onboarding.
                     if (_settingsService.IsMemberUser)
                     {
                         // Name and e-mail are sent for members regardless of IsShowEditUserInfo;
@@ -903,6 +903,12 @@ namespace FenviLix.Mobile.ViewModels
                     }
                     else
                     {
+                        // A user who skipped the first profile sees the name and e-mail fields too.
+                        if (IsShowEditUserInfo)
+                        {
+                            await _userService.UpdateUserAsync(NameToEdit.Value, EmailToEdit.Value);
+                        }
+
                         await _premiumService.SavePremiumProfileUserDataAsync(premiumProfile);
 
                         await GoToOnBoardingView();
