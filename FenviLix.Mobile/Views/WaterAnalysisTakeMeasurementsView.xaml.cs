@@ -1,10 +1,5 @@
-using FenviLix.Mobile.Views.Components;
-using FenviLix.Mobile.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using FenviLix.Mobile.ViewModels;
-using FenviLix.Mobile.Helpers;
-using System.Resources;
 
 namespace FenviLix.Mobile.Views
 {

@@ -1,9 +1,6 @@
-using Autofac;
 using LabelHtml.Forms.Plugin.Abstractions;
-using FenviLix.Mobile.ViewModels.TechnicalHelp;
 using System.Collections.Generic;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace FenviLix.Mobile.Views.TechnicalHelp
 {

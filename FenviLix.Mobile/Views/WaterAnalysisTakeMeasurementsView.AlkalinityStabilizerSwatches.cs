@@ -1,7 +1,3 @@
-using System.ComponentModel;
-using FenviLix.Mobile.Controls;
-using FenviLix.Mobile.Models;
-using FenviLix.Mobile.ViewModels;
 using Xamarin.Forms;
 
 namespace FenviLix.Mobile.Views

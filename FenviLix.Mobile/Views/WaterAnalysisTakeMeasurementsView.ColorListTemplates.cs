@@ -1,4 +1,3 @@
-using FenviLix.Mobile.Helpers;
 using Xamarin.Forms;
 
 namespace FenviLix.Mobile.Views

@@ -1,6 +1,5 @@
 using FenviLix.Mobile.MarkupExtensions;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace FenviLix.Mobile.Views.TechnicalHelp
 {
@@ -166,7 +165,7 @@ namespace FenviLix.Mobile.Views.TechnicalHelp
         /// Builds one plan card; the page heads the template's ancestor chain so the page-local
         /// "borderCardColor" is found before the application resources.
         /// </summary>
-        private object LoadPlanTemplate() => new aa { parentValues = new object[] { this }, root = this }.LoadDataTemplate();
+        private object LoadPlanTemplate() => new PlanTemplateLoader { parentValues = new object[] { this }, root = this }.LoadDataTemplate();
 
         private T StaticResource<T>(string key)
         {
@@ -180,7 +179,7 @@ namespace FenviLix.Mobile.Views.TechnicalHelp
 
         private static string Translate(string key)
         {
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
     }
 }
