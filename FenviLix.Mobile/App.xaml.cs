@@ -36,8 +36,7 @@ namespace FenviLix.Mobile
 
         public static void BuildDependencies(Action<ContainerBuilder> registerPlatformDependenciesAction)
         {
-            bool isToRegisterInstances = false;
-            Locator.Instance.Build(registerPlatformDependenciesAction, isToRegisterInstances);
+            Locator.Instance.Build(registerPlatformDependenciesAction, useMockServices: false);
         }
 
         void InitLogger()

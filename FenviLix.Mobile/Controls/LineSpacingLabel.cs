@@ -4,7 +4,7 @@ namespace FenviLix.Mobile.Controls
 {
     public class LineSpacingLabel : Label
     {
-        private double cpl;
+        private double lineSpacing;
 
         /// <summary>
         /// Plain CLR property, not bindable; it notifies only when the new value differs exactly.
@@ -13,16 +13,16 @@ namespace FenviLix.Mobile.Controls
         {
             get
             {
-                return cpl;
+                return lineSpacing;
             }
             set
             {
-                if (cpl == value)
+                if (lineSpacing == value)
                 {
                     return;
                 }
 
-                cpl = value;
+                lineSpacing = value;
                 OnPropertyChanged(nameof(LineSpacing));
             }
         }

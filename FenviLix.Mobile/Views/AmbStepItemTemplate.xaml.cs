@@ -167,7 +167,7 @@ namespace FenviLix.Mobile.Views
         /// </summary>
         private void GoToProcedure_Clicked(object sender, EventArgs e)
         {
-            var currentSender = sender as Xamarin.Forms.Button;
+            var currentSender = sender as Button;
             if(currentSender.CommandParameter != null)
             {
                 var ambProcedureId = (int)currentSender.CommandParameter;
