@@ -32,11 +32,11 @@ namespace FenviLix.Mobile.Helpers
         public static bool RemoveEffect<T>(this Element element)
             where T : RoutingEffect
         {
-            var c = element.GetEffect<T>();
-            if (c == null)
+            var effect = element.GetEffect<T>();
+            if (effect == null)
                 return false;
 
-            element.Effects.Remove(c);
+            element.Effects.Remove(effect);
             return true;
         }
     }

@@ -54,9 +54,9 @@ namespace FenviLix.Mobile.ViewModels
         /// <summary>
         /// A new Command is built on every read of this property.
         /// </summary>
-        public ICommand AmbFundmentalCommand => new Command(async () => await GoToAmbDetailsAsync(AMB_FUNDAMENTALS_TITLE));
+        public ICommand AmbFundmentalCommand => new Command(async () => await GoToAmbListAsync(AMB_FUNDAMENTALS_TITLE));
 
-        public ICommand AmbBasicCommand => new Command(async () => await GoToAmbDetailsAsync(AMB_ELEMENTALS_TITLE));
+        public ICommand AmbBasicCommand => new Command(async () => await GoToAmbListAsync(AMB_ELEMENTALS_TITLE));
         #endregion
 
         #region Constructor
@@ -75,13 +75,13 @@ namespace FenviLix.Mobile.ViewModels
         /// The list type is chosen by comparing the title, so any title other than the seasonal one
         /// opens the grouped basic list.
         /// </summary>
-        private async Task GoToAmbDetailsAsync(string item)
+        private async Task GoToAmbListAsync(string title)
         {
             AmbListNavigation ambListNavigation = new AmbListNavigation();
 
             // Compared with ==, which is an ordinal comparison, so both titles must stay exactly
             // as defined above.
-            if (item == AMB_FUNDAMENTALS_TITLE)
+            if (title == AMB_FUNDAMENTALS_TITLE)
                 ambListNavigation.TypeAmbList = TypeAmbList.Fundamentals;
             else
                 ambListNavigation.TypeAmbList = TypeAmbList.ElementalsGrouped;

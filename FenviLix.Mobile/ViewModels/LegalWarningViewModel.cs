@@ -16,16 +16,16 @@ namespace FenviLix.Mobile.ViewModels
     /// </summary>
     public class LegalWarningViewModel : ViewModelBase
     {
-        string createdWebViewSource;
+        string legalWarningUrl;
 
         public string LegalWarningUrl
         {
-            get => createdWebViewSource;
+            get => legalWarningUrl;
             set
             {
-                if (createdWebViewSource == value)
+                if (legalWarningUrl == value)
                     return;
-                createdWebViewSource = value;
+                legalWarningUrl = value;
                 OnPropertyChanged();
             }
         }

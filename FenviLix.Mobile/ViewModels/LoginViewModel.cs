@@ -249,7 +249,7 @@ namespace FenviLix.Mobile.ViewModels
         {
             if (!IsLegalWarningConfirmed)
             {
-                await NavigationService.NavigateToPopupWithResultAsync<TermsAndConditionsViewModel, bool>((Action<bool>)((decision) => TermsAndConditionsDecision(decision)));
+                await NavigationService.NavigateToPopupWithResultAsync<TermsAndConditionsViewModel, bool>((decision) => TermsAndConditionsDecision(decision));
             }
         }
 
@@ -315,10 +315,10 @@ namespace FenviLix.Mobile.ViewModels
         /// </summary>
         bool Validate()
         {
-            bool isValidEmail = UserName.Validate();
-            bool isValidPassword = Email.Validate();
+            bool isValidUserName = UserName.Validate();
+            bool isValidEmail = Email.Validate();
 
-            return isValidEmail && isValidPassword;
+            return isValidUserName && isValidEmail;
         }
         #endregion
     }

@@ -104,7 +104,7 @@ namespace FenviLix.Mobile.ViewModels
         }
 
         private User _currentUser;
-        private User _CurrentUser
+        private User CurrentUser
         {
             get { return _currentUser; }
             set
@@ -770,29 +770,29 @@ namespace FenviLix.Mobile.ViewModels
 
         private async Task LoadUserData()
         {
-            _CurrentUser = await _userService.GetLocalUser();
+            CurrentUser = await _userService.GetLocalUser();
 
             // Assumes a local user exists; a null result throws here and is reported by
             // LoadAsyncData's generic error path.
-            UserName = _CurrentUser.Name;
+            UserName = CurrentUser.Name;
 
-            NameToEdit.Value = _CurrentUser.Name;
+            NameToEdit.Value = CurrentUser.Name;
 
             // Members see only their name as header; others see it inside the non-premium header
             // text.
             if (_settingsService.IsMemberUser)
             {
-                HeaderTitle = _CurrentUser.Name;
+                HeaderTitle = CurrentUser.Name;
             }
             else
             {
-                HeaderTitle = string.Format(Resources.PremiumProfile_HeaderTitleNonPremiumUser, _CurrentUser.Name);
+                HeaderTitle = string.Format(Resources.PremiumProfile_HeaderTitleNonPremiumUser, CurrentUser.Name);
 
             }
 
-            EmailToEdit.Value = _CurrentUser.Email;
+            EmailToEdit.Value = CurrentUser.Email;
 
-            Email = _CurrentUser.Email;
+            Email = CurrentUser.Email;
         }
 
         /// <summary>
@@ -966,7 +966,7 @@ namespace FenviLix.Mobile.ViewModels
                 ProvinceInstallation = IsProvinceAvailable ? SelectedProvinceInstallation.Value : string.Empty,
                 SalineChlorinator = GetBoolByString(SelectedSalineChlorinator.Value),
                 ThermalBlanket = GetBoolByString(SelectedThermalBlanket.Value),
-                UserId = _CurrentUser.UserId,
+                UserId = CurrentUser.UserId,
                 WinterCover = GetBoolByString(SelectedWinterCover.Value),
                 Country = SelectedCountry.Value,
                 DrainPump = ConverterUtil.GetStringToDouble(SelectedDrainPump.Value)

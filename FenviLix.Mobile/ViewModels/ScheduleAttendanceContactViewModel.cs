@@ -80,7 +80,7 @@ namespace FenviLix.Mobile.ViewModels
             {
                 // The chat app's URL scheme; opening fails when the app is not installed, which
                 // lands in the catch below.
-                var phone = "whatsapp://send?phone=+34600000000";
+                var whatsAppUrl = "whatsapp://send?phone=+34600000000";
 
                 // The message is URL-encoded, so spaces, accents, '&' or '#' in the name keep the
                 // link whole.
@@ -91,10 +91,10 @@ namespace FenviLix.Mobile.ViewModels
                 // The text is a constant built above, so this check is always true.
                 if (!string.IsNullOrWhiteSpace(text))
                 {
-                    phone += "&text=" + System.Uri.EscapeDataString(text);
+                    whatsAppUrl += "&text=" + System.Uri.EscapeDataString(text);
                 }
 
-                await _launcherService.OpenAsync(phone);
+                await _launcherService.OpenAsync(whatsAppUrl);
             }
             catch (System.Exception ex)
             {

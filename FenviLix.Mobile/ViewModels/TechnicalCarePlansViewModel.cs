@@ -49,9 +49,9 @@ namespace FenviLix.Mobile.ViewModels
         /// A new command is made on every read; the async lambda runs without being awaited, so
         /// errors in navigation are not observed by the caller.
         /// </summary>
-        public ICommand TechnicalCarePlanSelectedCommand => new Command<AttentionPlan>(async (TechnicalCarePlan) =>
+        public ICommand TechnicalCarePlanSelectedCommand => new Command<AttentionPlan>(async (technicalCarePlan) =>
         {
-            await GoToTechnicalCarePlanDetail(TechnicalCarePlan);
+            await GoToTechnicalCarePlanDetail(technicalCarePlan);
         });
 
         #endregion
@@ -62,8 +62,8 @@ namespace FenviLix.Mobile.ViewModels
             {
                 // On failure the list stays null, not empty, and the raw exception message is
                 // shown to the user.
-                var TechnicalCarePlan = await _databaseService.GetAttentionPlanAsync();
-                TechnicalCarePlans = new ObservableCollection<AttentionPlan>(TechnicalCarePlan);
+                var technicalCarePlans = await _databaseService.GetAttentionPlanAsync();
+                TechnicalCarePlans = new ObservableCollection<AttentionPlan>(technicalCarePlans);
             }
             catch (Exception ex)
             {

@@ -503,11 +503,11 @@ namespace FenviLix.Mobile.ViewModels
             }
             // All four are validated separately, not short-circuited, so every field gets its own
             // error state even after one fails.
-            var isValidA = _ph.Validate();
-            var isValidB = _chlorine.Validate();
-            var isValidC = _alkalinity.Validate();
-            var isValidD = _stabilizer.Validate();
-            return isValidA && isValidB && isValidC && isValidD;
+            var isValidPh = _ph.Validate();
+            var isValidChlorine = _chlorine.Validate();
+            var isValidAlkalinity = _alkalinity.Validate();
+            var isValidStabilizer = _stabilizer.Validate();
+            return isValidPh && isValidChlorine && isValidAlkalinity && isValidStabilizer;
         }
 
         #endregion

@@ -290,8 +290,8 @@ namespace FenviLix.Mobile.Services.Navigation
                 if (parameter != null && parameter is int)
                 {
                     int id = (int) parameter;
-                    CustomTabbedPage myTabbeborrrrr =  page as CustomTabbedPage;
-                    myTabbeborrrrr.CurrentPage = myTabbeborrrrr.Children[id];
+                    CustomTabbedPage tabbedPage =  page as CustomTabbedPage;
+                    tabbedPage.CurrentPage = tabbedPage.Children[id];
                 }
             }
 

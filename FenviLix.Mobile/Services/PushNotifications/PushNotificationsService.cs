@@ -213,8 +213,8 @@ namespace FenviLix.Mobile.Services.PushNotifications
         {
             // The province name goes into the path unescaped, so names containing spaces or
             // accents depend on how HttpClient encodes the URI.
-            var createOrUpdateRegistrationUrl = $"{UpdateRegistrationUrl}/{registrationId}/{provinceName}";
-            return await _requestProvider.PostAsync<PushNotificationsDeviceRegistrationRequest, bool>(createOrUpdateRegistrationUrl, deviceRegistration);
+            var updateRegistrationUrl = $"{UpdateRegistrationUrl}/{registrationId}/{provinceName}";
+            return await _requestProvider.PostAsync<PushNotificationsDeviceRegistrationRequest, bool>(updateRegistrationUrl, deviceRegistration);
         }
 
         private async Task<bool> UnregisterAsync(string registrationId)

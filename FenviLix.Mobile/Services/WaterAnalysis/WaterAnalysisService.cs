@@ -63,14 +63,14 @@ namespace FenviLix.Mobile.Services.WaterAnalysis
         private async Task<WaterAnalysisResult> CheckStabilizer(double stabilizerValue)
         {
             // 17/12/2020 Coger valores alto, ideal, bajo de Estabilizante
-            WaterAnalysisConstant chlorineConstant = await _databaseService.GetWaterAnalysisConstantByTypeAsync(TypeWaterAnalysisConstant.Stabilizer);
+            WaterAnalysisConstant stabilizerConstant = await _databaseService.GetWaterAnalysisConstantByTypeAsync(TypeWaterAnalysisConstant.Stabilizer);
             WaterAnalysisResult waterAnalysisResult = new WaterAnalysisResult() { AnalysisName = "Estabilizante", ValueToChange = ConverterUtil.GetDoubleStringOneDecimals(stabilizerValue) };
 
             // 17/12/2020 EstabilizanteAlto
-            if (stabilizerValue > chlorineConstant.HighValue)
+            if (stabilizerValue > stabilizerConstant.HighValue)
             {
                 waterAnalysisResult.IsSuccess = false;
-                StabilizerMethodToDownload(waterAnalysisResult, chlorineConstant, stabilizerValue);
+                StabilizerMethodToDownload(waterAnalysisResult, stabilizerConstant, stabilizerValue);
             }
             else
             {
@@ -108,19 +108,19 @@ namespace FenviLix.Mobile.Services.WaterAnalysis
         private async Task<WaterAnalysisResult> CheckAlkanility(double alkanilityValue)
         {
             // 17/12/2020 Coger valores alto, ideal, bajo de Alcalinidad
-            WaterAnalysisConstant chlorineConstant = await _databaseService.GetWaterAnalysisConstantByTypeAsync(TypeWaterAnalysisConstant.Alkanility);
+            WaterAnalysisConstant alkanilityConstant = await _databaseService.GetWaterAnalysisConstantByTypeAsync(TypeWaterAnalysisConstant.Alkanility);
             WaterAnalysisResult waterAnalysisResult = new WaterAnalysisResult() { AnalysisName = "Alcalinidad", ValueToChange = ConverterUtil.GetDoubleStringOneDecimals(alkanilityValue) };
 
             // 17/12/2020 AlcalinidadAlta
-            if (alkanilityValue > chlorineConstant.HighValue)
+            if (alkanilityValue > alkanilityConstant.HighValue)
             {
                 waterAnalysisResult.IsSuccess = false;
-                AlkanilityMethodToDownload(waterAnalysisResult, chlorineConstant, alkanilityValue);
+                AlkanilityMethodToDownload(waterAnalysisResult, alkanilityConstant, alkanilityValue);
             }
-            else if (alkanilityValue < chlorineConstant.LowValue) // 17/12/2020 AlcalinidadBaja
+            else if (alkanilityValue < alkanilityConstant.LowValue) // 17/12/2020 AlcalinidadBaja
             {
                 waterAnalysisResult.IsSuccess = false;
-                AlkanilityMethodToUpload(waterAnalysisResult, chlorineConstant, alkanilityValue);
+                AlkanilityMethodToUpload(waterAnalysisResult, alkanilityConstant, alkanilityValue);
             }
             else
             {
