@@ -92,17 +92,17 @@ namespace FenviLix.Mobile.Services
             // list, but the profile is still saved.
             try
             {
-                _analyticsService.SetUserProperty(premiumProfile.Capacity.ToString(), "POOL_CAPACITY");
-                _analyticsService.SetUserProperty(premiumProfile.ConstructionYear.ToString(), "POOL_CONSTRUCTION_YEAR");
-                _analyticsService.SetUserProperty(premiumProfile.Country.ToString(), "POOL_COUNTRY");
-                _analyticsService.SetUserProperty(premiumProfile.DrainPump.ToString(), "POOL_DRAIN_PUMP");
-                _analyticsService.SetUserProperty(premiumProfile.HeatPump.ToString(), "POOL_HEAT_PUMP");
-                _analyticsService.SetUserProperty(premiumProfile.Location.ToString(), "POOL_INDOOR_OR_OUTDOOR");
-                _analyticsService.SetUserProperty(premiumProfile.PhDispenser.ToString(), "POOL_PH_DISPENSER");
-                _analyticsService.SetUserProperty(premiumProfile.ProvinceInstallation.ToString(), "POOL_PROVINCE");
-                _analyticsService.SetUserProperty(premiumProfile.SalineChlorinator.ToString(), "POOL_SALINE_CHLORINATOR");
-                _analyticsService.SetUserProperty(premiumProfile.ThermalBlanket.ToString(), "POOL_THERMAL_BLANKET");
-                _analyticsService.SetUserProperty(premiumProfile.WinterCover.ToString(), "POOL_WINTER_COVER");
+                _analyticsService.SetUserProperty(premiumProfile.Capacity.ToString(), AnalyticsPropertyKeys.POOL_CAPACITY);
+                _analyticsService.SetUserProperty(premiumProfile.ConstructionYear.ToString(), AnalyticsPropertyKeys.POOL_CONSTRUCTION_YEAR);
+                _analyticsService.SetUserProperty(premiumProfile.Country.ToString(), AnalyticsPropertyKeys.POOL_COUNTRY);
+                _analyticsService.SetUserProperty(premiumProfile.DrainPump.ToString(), AnalyticsPropertyKeys.POOL_DRAIN_PUMP);
+                _analyticsService.SetUserProperty(premiumProfile.HeatPump.ToString(), AnalyticsPropertyKeys.POOL_HEAT_PUMP);
+                _analyticsService.SetUserProperty(premiumProfile.Location.ToString(), AnalyticsPropertyKeys.POOL_INDOOR_OR_OUTDOOR);
+                _analyticsService.SetUserProperty(premiumProfile.PhDispenser.ToString(), AnalyticsPropertyKeys.POOL_PH_DISPENSER);
+                _analyticsService.SetUserProperty(premiumProfile.ProvinceInstallation.ToString(), AnalyticsPropertyKeys.POOL_PROVINCE);
+                _analyticsService.SetUserProperty(premiumProfile.SalineChlorinator.ToString(), AnalyticsPropertyKeys.POOL_SALINE_CHLORINATOR);
+                _analyticsService.SetUserProperty(premiumProfile.ThermalBlanket.ToString(), AnalyticsPropertyKeys.POOL_THERMAL_BLANKET);
+                _analyticsService.SetUserProperty(premiumProfile.WinterCover.ToString(), AnalyticsPropertyKeys.POOL_WINTER_COVER);
             }
             catch (Exception ex)
             {

@@ -20,6 +20,7 @@ using FenviLix.Mobile.ViewModels.Base;
 using Xamarin.Essentials;
 using Xamarin.Essentials.Interfaces;
 using Xamarin.Forms;
+using FenviLix.Mobile.Helpers;
 
 namespace FenviLix.Mobile.ViewModels
 {
@@ -359,7 +360,7 @@ namespace FenviLix.Mobile.ViewModels
             PremiumProfile premiumProfile = await _premiumService.GetLocalPremiumProfile();
             // Compared exactly to "España"; any other spelling or casing of the country hides the
             // weather alert.
-            IsDeafultCountry = "España" == premiumProfile.Country;
+            IsDeafultCountry = Constants.DefaultCountryName == premiumProfile.Country;
             
             if (IsDeafultCountry)
             {

@@ -22,6 +22,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials.Interfaces;
 using Xamarin.Forms;
+using FenviLix.Mobile.Helpers;
 
 namespace FenviLix.Mobile.ViewModels
 {
@@ -529,7 +530,7 @@ namespace FenviLix.Mobile.ViewModels
                         // Provinces only apply when the selected country entry is "España"; this
                         // flag gates both the province validation in Validate and the
                         // ProvinceInstallation written by CreatePremiumProfile.
-                        IsProvinceAvailable = CountriesSource[countriesSelectedIndex] == "España";
+                        IsProvinceAvailable = CountriesSource[countriesSelectedIndex] == Constants.DefaultCountryName;
                     }
                 }
             }
@@ -829,7 +830,7 @@ namespace FenviLix.Mobile.ViewModels
 
             // Default country, later overwritten by LoadPremiumProfilData for members with a
             // stored country.
-            SelectedCountry.Value = "España";
+            SelectedCountry.Value = Constants.DefaultCountryName;
         }
 
         private async Task SetProvinces()
@@ -854,7 +855,7 @@ namespace FenviLix.Mobile.ViewModels
             SelectedThermalBlanket.Value = GetStringByBool(premiumProfile.ThermalBlanket);
             SelectedWinterCover.Value = GetStringByBool(premiumProfile.WinterCover);
             // A profile saved without a country falls back to the same default as SetCountries.
-            SelectedCountry.Value = premiumProfile.Country == null ? "España" : premiumProfile.Country;
+            SelectedCountry.Value = premiumProfile.Country == null ? Constants.DefaultCountryName : premiumProfile.Country;
             // DrainPump is stored as a double; its text form is turned into the comma-decimal form
             // used by DrainPumps so the picker can match it, e.g. "0.75" -> "0,75"; "1" stays "1".
             SelectedDrainPump.Value = premiumProfile.DrainPump.ToString().Replace(".", ",");
@@ -946,7 +947,7 @@ namespace FenviLix.Mobile.ViewModels
         {
             // Notification tags are keyed by province, which is only meaningful for "España";
             // other countries leave the existing registration untouched.
-            if (premiumProfile.Country == "España")
+            if (premiumProfile.Country == Constants.DefaultCountryName)
             {
                 await _pushNotificationService.UpdateRegisterForRemoteNotifictionWithTagAsync(premiumProfile.ProvinceInstallation);
             }

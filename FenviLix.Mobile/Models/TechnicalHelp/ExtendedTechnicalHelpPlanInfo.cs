@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using FenviLix.Mobile.Models.Enums;
 
 namespace FenviLix.Mobile.Models.TechnicalHelp
 {
@@ -10,7 +11,7 @@ namespace FenviLix.Mobile.Models.TechnicalHelp
     public class ExtendedTechnicalHelpPlanInfo : FenviLix.Mobile.Models.Api.PlanInfoResponse
     {
         public string Title =>
-            Id == 1 ? "Tablón de Ayuda" : "Asistencia Técnica Premium";
+            Id == (int)TechnicalPlanType.HelpBoard ? "Tablón de Ayuda" : "Asistencia Técnica Premium";
 
         public string Description
         {

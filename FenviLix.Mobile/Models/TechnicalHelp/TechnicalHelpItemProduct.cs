@@ -1,3 +1,5 @@
+using FenviLix.Mobile.Helpers;
+
 namespace FenviLix.Mobile.Models.TechnicalHelp
 {
     /// <summary>
@@ -17,6 +19,6 @@ namespace FenviLix.Mobile.Models.TechnicalHelp
         /// The relative URL is appended unchanged, so it must start with "/" for the result to be a
         /// valid link.
         /// </summary>
-        public string StoreFullUrl => $@"https://www.aquacare.example{StoreRelativeUrl}";
+        public string StoreFullUrl => $"{Constants.BRIRENIA_WEB}{StoreRelativeUrl}";
     }
 }

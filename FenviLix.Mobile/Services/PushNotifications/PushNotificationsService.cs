@@ -49,7 +49,7 @@ namespace FenviLix.Mobile.Services.PushNotifications
                         var premiumProfile = await _premiumService.GetLocalPremiumProfile();
                         // A province tag is added only when the country field matches this exact
                         // literal, so a profile with any other spelling gets no tag.
-                        if (premiumProfile.Country == "España")
+                        if (premiumProfile.Country == Constants.DefaultCountryName)
                         {
                             // The tagged update fetches the registration id again after the plain
                             // registration, and both calls overwrite the stored RegistrationId.

@@ -14,7 +14,7 @@ namespace FenviLix.Mobile.Services.Weather
     {
         private readonly IRequestService _requestProvider;
         private const string WeatherControllerUrl = "/api/WeatherNotifications";
-        private const string GetAlarmForTomorrowUrl = "/api/WeatherNotifications/GetAlarmForTomorrow/{0}";
+        private const string GetAlarmForTomorrowUrl = WeatherControllerUrl + "/GetAlarmForTomorrow/{0}";
 
         public WeatherService(IRequestService requestProvider)
         {

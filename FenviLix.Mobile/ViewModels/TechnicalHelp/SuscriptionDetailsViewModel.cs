@@ -9,6 +9,7 @@ using FenviLix.Mobile.Services.LogService;
 using FenviLix.Mobile.Services.Navigation;
 using FenviLix.Mobile.ViewModels.Base;
 using Xamarin.Forms;
+using FenviLix.Mobile.Models.Enums;
 
 namespace FenviLix.Mobile.ViewModels.TechnicalHelp
 {
@@ -149,7 +150,7 @@ namespace FenviLix.Mobile.ViewModels.TechnicalHelp
 
                 // Id 1 means the help-board plan; every other Id, including 0 or unknown values,
                 // gets the scheduled-assistance details.
-                if (planInfo.Id == 1)
+                if (planInfo.Id == (int)TechnicalPlanType.HelpBoard)
                 {
                     LoadHelpBoardPlanDetails();
                 }
