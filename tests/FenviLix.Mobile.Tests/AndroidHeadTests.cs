@@ -115,7 +115,7 @@ namespace FenviLix.Mobile.Tests
             Assert.Contains("v 1.0\n", app.Phone.Screen);
         }
 
-        // Rules: no Firebase token means no registration (the gap is reported to App Center); the next start that
+        // Rules: no Firebase token means no registration (the missing token is reported to App Center); the next start that
         // has one registers (EnsureRegistration, no registration id stored yet).
         [Fact]
         public void PushRegistration_WaitsForADeviceToken()

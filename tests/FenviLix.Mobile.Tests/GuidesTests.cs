@@ -1,6 +1,5 @@
 // Maintenance guides step by step: Mantenimiento → a list of guides → a guide's steps (the card, the dots, a step's
-// procedure link, the zoomed image, Finalizar / close); then the rules the guides rest on.
-using System.Collections.Generic;
+// procedure link, the zoomed image, Finalizar / close).
 using System.Linq;
 using FenviLix.Mobile.Views;
 using Xamarin.Forms;

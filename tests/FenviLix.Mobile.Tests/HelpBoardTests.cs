@@ -9,6 +9,7 @@ using System.Net.Sockets;
 using System.Text.Json;
 using FenviLix.Mobile.Helpers;
 using FenviLix.Mobile.Models;
+using FenviLix.Mobile.Models.Enums;
 using FenviLix.Mobile.Services;
 using FenviLix.Mobile.ViewModels.Base;
 using FenviLix.Mobile.Views;
@@ -24,7 +25,7 @@ namespace FenviLix.Mobile.Tests
             "https://www.fenvilix.es/producto/suscripcion-anual-al-tablon-de-ayuda-sobre-piscinas-para-consultas-personalizadas/";
         private const string ComparePlans = "https://www.fenvilix.es/asistencia-tecnica-y-ayuda/";
 
-        // ---------------------------------------------------------------- jobs
+        // ---------------------------------------------------------------- the board, asking and plans
 
         [Fact]
         public void Board_ShowsStaffAnsweredQuestionAndPlan_AndOpensTheAnswer()
@@ -231,7 +232,7 @@ namespace FenviLix.Mobile.Tests
         }
 
         private static void GrantHelpBoardPlan(Harness app, int user, DateTimeOffset? end = null) =>
-            app.Staff(HttpMethod.Post, "/backoffice/plans", JsonSerializer.Serialize(new { userId = user, planType = 1, endDate = end }));
+            app.Staff(HttpMethod.Post, "/backoffice/plans", JsonSerializer.Serialize(new { userId = user, planType = TechnicalPlanType.HelpBoard, endDate = end }));
 
         /// <summary>A question asked through the question route, then answered by staff.</summary>
         private static void Answered(Harness app, int user, string question, string answer)

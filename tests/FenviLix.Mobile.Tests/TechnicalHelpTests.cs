@@ -1,10 +1,10 @@
 // The technical-help tab and what it leads to: the scheduled-attendance plan information, the technician video call
 // over WhatsApp, pool services and a quote request, the shop and its vouchers, and my subscriptions.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
+using FenviLix.Mobile.Models.Enums;
 using FenviLix.Mobile.Views;
 using FenviLix.Mobile.Views.TechnicalHelp;
 using Xamarin.Forms;
@@ -70,7 +70,7 @@ namespace FenviLix.Mobile.Tests
         {
             using var app = new Harness();
             app.SignUp();
-            GrantPlan(app, 2);
+            GrantPlan(app, TechnicalPlanType.ScheduleAttendance);
             app.BecomeMember();
             app.Tap("Continuar");
             app.Tap("No, gracias");
@@ -143,7 +143,7 @@ namespace FenviLix.Mobile.Tests
         {
             using var app = new Harness();
             app.SignUp();
-            GrantPlan(app, 2);
+            GrantPlan(app, TechnicalPlanType.ScheduleAttendance);
             app.Tap("Ahora no");
             app.Tap("No, gracias");
 
@@ -153,7 +153,7 @@ namespace FenviLix.Mobile.Tests
             Assert.NotNull(app.Phone.Find("Asistencia Técnica Premium", "item"));
             Assert.Null(app.Phone.Find("Tablón de Ayuda", "item"));
 
-            GrantPlan(app, 1);
+            GrantPlan(app, TechnicalPlanType.HelpBoard);
             app.Phone.Pull(app.Number("pull to refresh", "pull"));
             Assert.Contains("(pull to refresh)\n", app.Phone.Screen); // no longer refreshing
 
@@ -168,7 +168,7 @@ namespace FenviLix.Mobile.Tests
 
 
 
-        private static void GrantPlan(Harness app, int planType) =>
+        private static void GrantPlan(Harness app, TechnicalPlanType planType) =>
             app.Staff(HttpMethod.Post, "/backoffice/plans", JsonSerializer.Serialize(new { userId = app.UserId(), planType }));
 
 
