@@ -65,7 +65,7 @@ namespace FenviLix.Mobile.Droid.Renderers
 
                 // API 24 and above use the options overload in legacy mode. Older versions use the
                 // single-argument overload, which was deprecated later.
-                Control.TextFormatted = (Java.Lang.ICharSequence)(Build.VERSION.SdkInt >= BuildVersionCodes.N ? Html.FromHtml(Element.Text, FromHtmlOptions.ModeLegacy) : Html.FromHtml(Element.Text));
+                Control.TextFormatted = Build.VERSION.SdkInt >= BuildVersionCodes.N ? Html.FromHtml(Element.Text, FromHtmlOptions.ModeLegacy) : Html.FromHtml(Element.Text);
 #pragma warning restore CS0618 // Type or member is obsolete
             }
         }

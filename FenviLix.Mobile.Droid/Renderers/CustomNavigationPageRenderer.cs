@@ -1,5 +1,4 @@
 using Android.Content;
-using Android.Views;
 using AndroidX.AppCompat.Widget;
 using FenviLix.Mobile.Droid.Renderers;
 using FenviLix.Mobile.Views;

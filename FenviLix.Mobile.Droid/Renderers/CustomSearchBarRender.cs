@@ -1,6 +1,5 @@
 using System;
 using Android.Content;
-using Android.Views;
 using Android.Widget;
 using FenviLix.Mobile.Droid.Renderers;
 using Xamarin.Forms;

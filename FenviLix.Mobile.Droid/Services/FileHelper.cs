@@ -1,6 +1,4 @@
-using System;
 using System.IO;
-using Android.OS;
 using FenviLix.Mobile.Data;
 
 namespace FenviLix.Mobile.Droid.Services

@@ -1,6 +1,5 @@
 using FenviLix.Mobile.Models;
 using FenviLix.Mobile.Utils;
-using System;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -7,7 +7,6 @@ using FenviLix.Mobile.ViewModels.Base;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace FenviLix.Mobile.ViewModels

@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using FenviLix.Mobile.Helpers;
 using FenviLix.Mobile.Models;
 using FenviLix.Mobile.Models.NavigationHelpers;
 using FenviLix.Mobile.Services;
 using FenviLix.Mobile.Services.Dialog;
 using FenviLix.Mobile.Services.LogService;
 using FenviLix.Mobile.Services.Navigation;
-using FenviLix.Mobile.Services.Questions;
 using Xamarin.Forms;
 
 namespace FenviLix.Mobile.ViewModels

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using FenviLix.Mobile.CustomExceptions;
-using FenviLix.Mobile.Helpers;
 using FenviLix.Mobile.Models;
 using FenviLix.Mobile.Models.NavigationHelpers;
 using FenviLix.Mobile.Services.Dialog;

@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using FenviLix.Mobile.Services.PushNotifications;
-using FenviLix.Mobile.Services.TechnicalHelpServices;
 using Xamarin.Forms;
 
 namespace FenviLix.Mobile.ViewModels

@@ -5,7 +5,6 @@ using FenviLix.Mobile.Services.Dialog;
 using FenviLix.Mobile.Services.LogService;
 using FenviLix.Mobile.Services.Navigation;
 using FenviLix.Mobile.ViewModels.Base;
-using Xamarin.Forms;
 
 namespace FenviLix.Mobile.ViewModels
 {

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Newtonsoft.Json.Linq;
 using FenviLix.Mobile.Interfaces;
 using FenviLix.Mobile.Models;
 using FenviLix.Mobile.Models.Api;

@@ -2,7 +2,6 @@ using FenviLix.Mobile.CustomExceptions;
 using FenviLix.Mobile.Data;
 using FenviLix.Mobile.Interfaces;
 using FenviLix.Mobile.Models;
-using FenviLix.Mobile.Models.Api;
 using FenviLix.Mobile.Models.NavigationHelpers;
 using FenviLix.Mobile.Services;
 using FenviLix.Mobile.Services.Dialog;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using FenviLix.Mobile.Models;
 using FenviLix.Mobile.Models.TechnicalHelp;
 using FenviLix.Mobile.Services.Dialog;
 using FenviLix.Mobile.Services.LogService;

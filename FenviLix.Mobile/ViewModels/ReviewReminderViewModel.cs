@@ -1,14 +1,12 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using FenviLix.Mobile.Models.TechnicalHelp;
 using FenviLix.Mobile.Services.Dialog;
 using FenviLix.Mobile.Services.LogService;
 using FenviLix.Mobile.Services.Navigation;
 using FenviLix.Mobile.Services.Users;
 using FenviLix.Mobile.ViewModels.Base;
 using Xamarin.Essentials;
-using Xamarin.Essentials.Interfaces;
 using Xamarin.Forms;
 
 namespace FenviLix.Mobile.ViewModels

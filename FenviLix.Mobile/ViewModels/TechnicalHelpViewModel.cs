@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using FenviLix.Mobile.CustomExceptions;
-using FenviLix.Mobile.Models;
 using FenviLix.Mobile.Models.NavigationHelpers;
 using FenviLix.Mobile.Services.Dialog;
 using FenviLix.Mobile.Services.LogService;

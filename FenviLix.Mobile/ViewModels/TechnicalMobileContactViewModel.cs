@@ -1,4 +1,3 @@
-using FenviLix.Mobile.CustomExceptions;
 using FenviLix.Mobile.Services.Dialog;
 using FenviLix.Mobile.Services.LogService;
 using FenviLix.Mobile.Services.Navigation;

@@ -1,6 +1,5 @@
 using FenviLix.Mobile.CustomExceptions;
 using FenviLix.Mobile.Models;
-using FenviLix.Mobile.Models.NavigationHelpers;
 using FenviLix.Mobile.Services.Amb;
 using FenviLix.Mobile.Services.Dialog;
 using FenviLix.Mobile.Services.LogService;

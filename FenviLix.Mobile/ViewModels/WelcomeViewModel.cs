@@ -7,7 +7,6 @@ using FenviLix.Mobile.Services.Navigation;
 using FenviLix.Mobile.Services.Settings;
 using FenviLix.Mobile.Services.Users;
 using FenviLix.Mobile.ViewModels.Base;
-using FenviLix.Mobile.Views;
 using Xamarin.Forms;
 
 namespace FenviLix.Mobile.ViewModels

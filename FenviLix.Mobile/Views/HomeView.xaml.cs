@@ -1,5 +1,4 @@
 using FenviLix.Mobile.Interfaces;
-using FenviLix.Mobile.ViewModels;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

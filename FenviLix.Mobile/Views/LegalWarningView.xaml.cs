@@ -1,9 +1,5 @@
-using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Pages;
-
-using FenviLix.Mobile.ViewModels;
-using FenviLix.Mobile.Views;
 
 namespace FenviLix.Mobile.Views
 {

@@ -1,5 +1,4 @@
 using FenviLix.Mobile.Controls;
-using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace FenviLix.Mobile.Views

@@ -1,10 +1,5 @@
-using FenviLix.Mobile.Utils;
 using Rg.Plugins.Popup.Pages;
-using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.Forms.Internals;
-using FenviLix.Mobile.MarkupExtensions;
-using Rg.Plugins.Popup.Animations;
 
 namespace FenviLix.Mobile.Views
 {

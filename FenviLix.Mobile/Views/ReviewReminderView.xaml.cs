@@ -1,10 +1,5 @@
 using Rg.Plugins.Popup.Pages;
-using FenviLix.Mobile.MarkupExtensions;
-using FenviLix.Mobile.Services;
-using FenviLix.Mobile.ViewModels;
-using System.Diagnostics.CodeAnalysis;
 using Xamarin.Forms.Xaml;
-using XamarinStyle = Xamarin.Forms.Style;
 
 namespace FenviLix.Mobile.Views
 {

@@ -1,5 +1,3 @@
-using Rg.Plugins.Popup.Animations;
-using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace FenviLix.Mobile.Views

@@ -1,6 +1,4 @@
 using Rg.Plugins.Popup.Pages;
-using FenviLix.Mobile.Controls;
-using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace FenviLix.Mobile.Views

@@ -1,4 +1,3 @@
-using FenviLix.Mobile.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

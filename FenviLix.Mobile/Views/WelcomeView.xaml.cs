@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-using FenviLix.Mobile.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,7 +1,6 @@
 // Stand-in for Xamarin.Forms.PancakeView 1.x (not served by any registry here): a ContentView showing its
 // Content; the decoration properties (corners, border, shadow, gradient) are only stored.
 using System.Collections.Generic;
-using Xamarin.Forms;
 
 namespace Xamarin.Forms.PancakeView
 {

@@ -1,4 +1,3 @@
-using FenviLix.Mobile.Models.Api;
 using System.Threading.Tasks;
 
 namespace FenviLix.Mobile.Services.BudgetRequest

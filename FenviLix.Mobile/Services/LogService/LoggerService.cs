@@ -4,7 +4,6 @@ using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using FenviLix.Mobile.Helpers;
-using FenviLix.Mobile.Services.LogService;
 
 namespace FenviLix.Mobile.Services.LogService
 {

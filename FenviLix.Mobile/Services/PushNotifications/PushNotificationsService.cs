@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using FenviLix.Mobile.Helpers;
-using FenviLix.Mobile.Models;
 using FenviLix.Mobile.Services.LogService;
 using FenviLix.Mobile.Services.Request;
 using FenviLix.Mobile.Services.Settings;

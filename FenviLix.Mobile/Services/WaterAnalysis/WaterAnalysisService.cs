@@ -1,9 +1,6 @@
 using FenviLix.Mobile.Data;
-using FenviLix.Mobile.Helpers;
 using FenviLix.Mobile.Models;
-using FenviLix.Mobile.Models.Api;
 using FenviLix.Mobile.Models.Enums;
-using FenviLix.Mobile.Services.Request;
 using FenviLix.Mobile.Utils;
 using System;
 using System.Threading.Tasks;

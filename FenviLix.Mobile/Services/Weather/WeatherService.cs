@@ -1,8 +1,5 @@
-using FenviLix.Mobile.Helpers;
-using FenviLix.Mobile.Models;
 using FenviLix.Mobile.Models.Api;
 using FenviLix.Mobile.Services.Request;
-using System;
 using System.Threading.Tasks;
 
 namespace FenviLix.Mobile.Services.Weather

@@ -1,4 +1,3 @@
-using FenviLix.Mobile.Controls.Suscriptions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;

@@ -222,7 +222,7 @@ namespace Android.Host
             var handler = Registrar.Registered.GetHandlerTypeForObject(element);
             if (handler == null || !typeof(IVisualElementRenderer).IsAssignableFrom(handler))
                 return;
-            var renderer = (IVisualElementRenderer)Activator.CreateInstance(handler, (Context)activities.Last());
+            var renderer = (IVisualElementRenderer)Activator.CreateInstance(handler, activities.Last());
             renderers.AddOrUpdate(element, renderer);
             renderer.SetElement(element);
         }
