@@ -116,10 +116,10 @@ namespace FenviLix.Mobile.ViewModels
 
             try
             {
-                // Only a boxed true selects the refresh path; null or any other value is a normal
-                // start.
-                bool isRefreshing = navigationData is bool && (bool)navigationData;
-                if (isRefreshing)
+                // Only a boxed true (the app was opened from a notification) lands on the
+                // notifications tab; null or any other value is a normal start.
+                bool hasNotification = navigationData is bool && (bool)navigationData;
+                if (hasNotification)
                     await NavigationService.InitializeAsync(2);
                 else
                     await NavigationService.InitializeAsync(null);

@@ -115,7 +115,7 @@ namespace FenviLix.Mobile.ViewModels
                 }
 
                 _currentUser = value;
-                OnPropertyChanged("_currentUser");
+                OnPropertyChanged(nameof(CurrentUser));
             }
         }
 

@@ -80,7 +80,7 @@ namespace FenviLix.Mobile.ViewModels
             {
                 // The chat app's URL scheme; opening fails when the app is not installed, which
                 // lands in the catch below.
-                var whatsAppUrl = "whatsapp://send?phone=+34600000000";
+                var whatsAppUrl = "whatsapp://send?phone=" + Helpers.Constants.WHATSAPP_SACHEDULE_ATTENDANCE_CONTACT;
 
                 // The message is URL-encoded, so spaces, accents, '&' or '#' in the name keep the
                 // link whole.
