@@ -29,8 +29,7 @@ namespace FenviLix.Mobile.MarkupExtensions
             // .resx file breaks every lookup.
             ResourceManager resourceManager = new ResourceManager($"{assembly.GetName().Name}.Resources", assembly);
             // A key not found in the resources yields null, which shows as empty text.
-            string translated = resourceManager.GetString(Text, CultureInfo.CurrentCulture);
-            return translated;
+            return resourceManager.GetString(Text, CultureInfo.CurrentCulture);
         }
     }
 }

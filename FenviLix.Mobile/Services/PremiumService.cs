@@ -43,8 +43,7 @@ namespace FenviLix.Mobile.Services
         /// <returns></returns>
         public async Task<PremiumProfile> GetLocalPremiumProfile()
         {
-            PremiumProfile premiumProfile = await _databaseService.GetPremiumProfileAsync();
-            return premiumProfile;
+            return await _databaseService.GetPremiumProfileAsync();
         }
 
         /// <summary>
@@ -117,7 +116,7 @@ namespace FenviLix.Mobile.Services
 
         private PremiumProfileRequest CreatePremiumProfileRequest(PremiumProfile premiumProfile)
         {
-            PremiumProfileRequest premiumProfileRequest = new PremiumProfileRequest()
+            return new PremiumProfileRequest()
             {
                 Capacity = premiumProfile.Capacity,
                 ConstructionYear = premiumProfile.ConstructionYear,
@@ -134,15 +133,12 @@ namespace FenviLix.Mobile.Services
                 Country = premiumProfile.Country,
                 DrainPump = premiumProfile.DrainPump
             };
-
-            return premiumProfileRequest;
         }
 
         private async Task<PremiumProfile> GetPremiumProfileByUserId(string userId)
         {
             string apiGetPremiumProfileUrl = string.Format(Constants.RequestProvider.GetPremiumProfileByUserIdEndpoint, userId);
-            PremiumProfile premiumProfile = await _requestProvider.GetAsync<PremiumProfile>(apiGetPremiumProfileUrl);
-            return premiumProfile;
+            return await _requestProvider.GetAsync<PremiumProfile>(apiGetPremiumProfileUrl);
         }
 
         /// <summary>

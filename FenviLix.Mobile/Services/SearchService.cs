@@ -13,9 +13,8 @@ namespace FenviLix.Mobile.Services
         /// </summary>
         public List<SingleSearchItem> GetQuestionsFilered(string keywordSearch, List<Question> questionsOrigin)
         {
-            List<SingleSearchItem> questionsFiltered = new List<SingleSearchItem>();
             // A null keyword throws here, and a null questions list throws on Where.
-            questionsFiltered = questionsOrigin.Where(m => (m.Title != null && m.Title.ToLower().Contains(keywordSearch.ToLower())) ||
+            return questionsOrigin.Where(m => (m.Title != null && m.Title.ToLower().Contains(keywordSearch.ToLower())) ||
             (m.Content != null && m.Content.ToLower().Contains(keywordSearch.ToLower())))
                 .Select(x => new SingleSearchItem()
                 {
@@ -24,8 +23,6 @@ namespace FenviLix.Mobile.Services
                     HtmlTitle = keywordSearch == string.Empty ? x.Title?.ToLower() : x.Title?.ToLower().Replace(keywordSearch.ToLower(), "<b>" + keywordSearch.ToLower() + "</b>"),
                     Summary = ConverterUtil.StripHTML(x.Content)
                 }).ToList();
-
-            return questionsFiltered;
         }
     }
 }

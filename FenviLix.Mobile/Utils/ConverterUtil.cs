@@ -18,17 +18,13 @@ namespace FenviLix.Mobile.Utils
         {
             // At most one decimal, rounded, with no trailing zero, for example 7.25 gives "7.3"
             // and 7.0 gives "7". The separator follows the current culture.
-            string numberString = value.ToString("0.#");
-
-            return numberString;
+            return value.ToString("0.#");
         }
 
         public static string GetDoubleStringWithoutDecimals(double value)
         {
             // The cast truncates toward zero, so 7.9 gives "7" and -7.9 gives "-7".
-            var number = (int)value;
-            var numberstring = number.ToString();
-            return numberstring;
+            return ((int)value).ToString();
         }
 
         public static string StripHTML(string input)

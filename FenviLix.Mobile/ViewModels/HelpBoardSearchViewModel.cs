@@ -184,8 +184,7 @@ namespace FenviLix.Mobile.ViewModels
                     IsEmptySearchText = false;
                     // QuestionsOrigin is null when navigation data was missing; any exception that
                     // causes is caught below.
-                    var results = _searchService.GetQuestionsFilered(keywordSearch, QuestionsOrigin);
-                    QuestionsResult = results;
+                    QuestionsResult = _searchService.GetQuestionsFilered(keywordSearch, QuestionsOrigin);
                 }
                 else
                 {

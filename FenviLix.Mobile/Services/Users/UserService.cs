@@ -70,7 +70,7 @@ namespace FenviLix.Mobile.Services.Users
 
         private UserRequest CreateUserRequestFromLocalUser(User localUser)
         {
-            var user = new UserRequest()
+            return new UserRequest()
             {
                 Id = localUser.UserId.ToString(),
                 Name = localUser.Name,
@@ -79,7 +79,6 @@ namespace FenviLix.Mobile.Services.Users
                 ReviewedApp = localUser.ReviewedApp,
                 SharedApp = localUser.SharedApp,
             };
-            return user;
         }
 
         /// <summary>
