@@ -336,8 +336,8 @@ namespace FenviLix.Mobile.Services.WaterAnalysis
 
         /// <summary>
         /// Flow of the drain pump in litres per hour for its power in CV (1, 0,75 or 0,5, the
-        /// profile's choices). The flows are plain values chosen here, the code holds none; any
-        /// other power (0 without a profile) takes the smallest pump, so the divisor is never 0.
+        /// profile's choices); a power below 0,75 (0 without a profile) takes the smallest pump,
+        /// so the divisor is never 0.
         /// </summary>
         private int GetStabilizerDiviverByDrainPump()
         {
