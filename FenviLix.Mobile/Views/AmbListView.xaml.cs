@@ -12,7 +12,8 @@ namespace FenviLix.Mobile.Views
 
             // Height is in pixels, read once here and divided by the density; ambList exists only
             // after InitializeComponent.
-            ambList.HeightRequest = Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Height / Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Density;
+            var displayInfo = Xamarin.Essentials.DeviceDisplay.MainDisplayInfo;
+            ambList.HeightRequest = displayInfo.Height / displayInfo.Density;
         }
     }
 }

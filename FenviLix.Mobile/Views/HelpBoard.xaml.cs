@@ -12,7 +12,8 @@ namespace FenviLix.Mobile.Views
             InitializeComponent();
             // Must follow InitializeComponent, which creates helpBoardList; MainDisplayInfo.Height
             // is in physical pixels, so it is divided by the density.
-            helpBoardList.HeightRequest = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density;
+            var displayInfo = DeviceDisplay.MainDisplayInfo;
+            helpBoardList.HeightRequest = displayInfo.Height / displayInfo.Density;
         }
     }
 }

@@ -12,7 +12,8 @@ namespace FenviLix.Mobile.Views
             InitializeComponent();
             // DeviceDisplay height is in physical pixels; divided by the density it is in
             // device-independent units, the screen's height.
-            serviceList.HeightRequest = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density;
+            var displayInfo = DeviceDisplay.MainDisplayInfo;
+            serviceList.HeightRequest = displayInfo.Height / displayInfo.Density;
         }
     }
 }

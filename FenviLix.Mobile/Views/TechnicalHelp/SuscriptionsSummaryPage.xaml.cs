@@ -12,7 +12,8 @@ namespace FenviLix.Mobile.Views.TechnicalHelp
             InitializeComponent();
             // The list height is set once from the main display's height at construction, so
             // rotation leaves this request unchanged.
-            suscriptionSummaryList.HeightRequest = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density;
+            var displayInfo = DeviceDisplay.MainDisplayInfo;
+            suscriptionSummaryList.HeightRequest = displayInfo.Height / displayInfo.Density;
         }
     }
 }
