@@ -42,6 +42,7 @@ namespace Phone
         private readonly string _previousSendGridUrl;
         private readonly IWebProxy _previousProxy;
         private readonly HttpWatch _http;
+        private readonly TaskWatch _tasks;
         private readonly List<string> _deviceEvents = new List<string>();
         private readonly List<Exception> _crashes = new List<Exception>();
         private readonly List<(ICommand command, object parameter)> _watched = new List<(ICommand, object)>();
@@ -76,6 +77,7 @@ namespace Phone
             Connectivity.NetworkAccess = NetworkAccess.Internet;
             DeviceActions.Performed += OnDeviceAction;
             _http = new HttpWatch(_loop.Wake);
+            _tasks = new TaskWatch(_loop.Thread);
         }
 
         /// <summary>
@@ -474,7 +476,8 @@ namespace Phone
 
                 _watched.RemoveAll(w => w.command.CanExecute(w.parameter));
                 var waitingOnUser = AndroidSystem.Dialogs.Count > 0;
-                var busy = _loop.Pending > 0 || _http.InFlight > 0 || ThreadPool.PendingWorkItemCount > 0 ||
+                var busy = _loop.Pending > 0 || _http.InFlight > 0 || _tasks.Running > 0 ||
+                           ThreadPool.PendingWorkItemCount > 0 ||
                            (!waitingOnUser && _watched.Count > 0);
                 if (busy)
                     lastActivity = clock.Elapsed;
@@ -484,7 +487,7 @@ namespace Phone
                 if (clock.Elapsed > limit)
                 {
                     Console.Error.WriteLine($"phone: the app is still busy after {limit.TotalSeconds:0} s " +
-                                            $"(queue {_loop.Pending}, HTTP in flight {_http.InFlight}, commands running {_watched.Count}); showing the screen as it is");
+                                            $"(queue {_loop.Pending}, HTTP in flight {_http.InFlight}, tasks running {_tasks.Running}, commands running {_watched.Count}); showing the screen as it is");
                     return false;
                 }
 
@@ -889,6 +892,7 @@ namespace Phone
             }
             DeviceActions.Performed -= OnDeviceAction;
             _http.Dispose();
+            _tasks.Dispose();
             Connectivity.NetworkAccess = NetworkAccess.Internet;
             HttpClient.DefaultProxy = _previousProxy;
             Constants.BaseUrl = _previousBaseUrl;
