@@ -2,7 +2,6 @@
 // thread starts (each SQLite call of sqlite-net's async connection, a JSON conversion) and that have not ended, through
 // the task events the runtime writes ("System.Threading.Tasks.TplEventSource"). Such a task sits neither in the main
 // loop's queue nor in the pool's, so the phone is not idle while one runs, however long it takes.
-using System;
 using System.Collections.Generic;
 using System.Diagnostics.Tracing;
 using System.Threading;
